@@ -1,0 +1,3 @@
+public class ScenarioInfo {
+    public string Title { get; set; }
+}
