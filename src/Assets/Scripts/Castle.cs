@@ -153,7 +153,7 @@ public class Castle : Position {
 
   private readonly double 騎士育成数係数 = 0.35;
 
-  public int 兵士数増分 { get; private set; }
+  public int 兵士数増分 { get; set; }
 
   [XmlIgnore]
   public override string GameObjectName {

@@ -16,50 +16,50 @@ public class FieldOperation: ActiveRecordBase
     get { return data; }
   }
 
-  public int Id { get; private set; }
+  public int Id { get; set; }
 
-  public int PositionId { get; private set; }
+  public int PositionId { get; set; }
 
   [System.Xml.Serialization.XmlIgnoreAttribute]
   public Position Position { get { return Position.Find<Position>(PositionId); } }
 
-  public int ClanId1 { get; private set; }
+  public int ClanId1 { get; set; }
 
   [System.Xml.Serialization.XmlIgnoreAttribute]
   public Clan Clan1 { get { return Clan.Find(ClanId1); } }
 
-  public List<int> ArmyIds1 { get; private set; }
+  public List<int> ArmyIds1 { get; set; }
 
   [System.Xml.Serialization.XmlIgnoreAttribute]
   public List<Army> Armies1 { get { return Army.FindbyIds(ArmyIds1); } }
 
-  public List<int> UnitIds1 { get; private set; }
+  public List<int> UnitIds1 { get; set; }
 
   [System.Xml.Serialization.XmlIgnoreAttribute]
   public List<Unit> Units1 { get { return Unit.FindbyIds(UnitIds1); } }
 
-  public BattleArmy BattleArmy1 { get; private set; }
-  public MilitiamanUnit MilitiamanUnit1 { get; private set; }
-  public KnightUnit KnightUnit1 { get; private set; }
+  public BattleArmy BattleArmy1 { get; set; }
+  public MilitiamanUnit MilitiamanUnit1 { get; set; }
+  public KnightUnit KnightUnit1 { get; set; }
 
-  public int ClanId2 { get; private set; }
+  public int ClanId2 { get; set; }
 
   [System.Xml.Serialization.XmlIgnoreAttribute]
   public Clan Clan2 { get { return Clan.Find(ClanId2); } }
 
-  public List<int> ArmyIds2 { get; private set; }
+  public List<int> ArmyIds2 { get; set; }
 
   [System.Xml.Serialization.XmlIgnoreAttribute]
   public List<Army> Armies2 { get { return Army.FindbyIds(ArmyIds2); } }
 
-  public List<int> UnitIds2 { get; private set; }
+  public List<int> UnitIds2 { get; set; }
 
   [System.Xml.Serialization.XmlIgnoreAttribute]
   public List<Unit> Units2 { get { return Unit.FindbyIds(UnitIds2); } }
 
-  public BattleArmy BattleArmy2 { get; private set; }
-  public MilitiamanUnit MilitiamanUnit2 { get; private set; }
-  public KnightUnit KnightUnit2 { get; private set; }
+  public BattleArmy BattleArmy2 { get; set; }
+  public MilitiamanUnit MilitiamanUnit2 { get; set; }
+  public KnightUnit KnightUnit2 { get; set; }
 
   public FieldOperation(){}
 

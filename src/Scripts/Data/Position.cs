@@ -43,13 +43,13 @@ public abstract class Position
         private set { data = value; }
     }
     public int Id { get; set; }
-    public string Name { get; protected set; }
+    public string Name { get; set; }
     public int DependentClanId { get; set; }
     [XmlIgnore]
     public GameObject GameObject {
         get { return GameObject.Find(GameObjectName); }
     }
-    public int 城壁規模 { get; protected set; }
+    public int 城壁規模 { get; set; }
     [XmlIgnore]
     public virtual int 包囲必要人数 {
         get {

@@ -69,7 +69,7 @@ public abstract class Technology {
 	}
 		
     public int 開発費用 {
-		private get;
+		get;
 		set;
 	}
 

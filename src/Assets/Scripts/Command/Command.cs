@@ -29,7 +29,7 @@ public abstract class Command
     protected abstract void ExecuteCommand(int 費用);
 
     protected Command() { }
-    public static Command Create<T>(T command, object[] parameters)
+    public static Command Create<T>(T command, params object[] parameters)
     {
         var 生成クラス名 = command.ToString() + "Command";
 

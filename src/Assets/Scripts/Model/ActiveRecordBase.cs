@@ -4,7 +4,7 @@ using System;
 ///<summary>ActiveRecordのように振舞うクラス</summary>
 public class ActiveRecordBase
 {
-    public YM DeletedYM { get; protected set; }
+    public YM DeletedYM { get; set; }
 
     public bool IsDeleted(){ return this.DeletedYM != null; }
 

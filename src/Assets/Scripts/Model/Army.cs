@@ -268,7 +268,7 @@ public class Army
     {
         if (System.Object.ReferenceEquals(object1, object2))
             return true;
-        else if (((object1 == null)) || ((object2 == null)))
+        else if ((((object)object1 == null)) || (((object)object2 == null)))
             return false;
         else
             return object1.Id == object2.Id;
@@ -278,7 +278,7 @@ public class Army
     {
         if (System.Object.ReferenceEquals(position1, position2))
             return false;
-        else if (((position1 == null)) || ((position2 == null)))
+        else if ((((object)position1 == null)) || (((object)position2 == null)))
             return true;
         else
             return !(position1.Id == position2.Id);

@@ -17,7 +17,7 @@ public class TradeZone
         private set { data = value; }
     }
 
-    public int Id { get; private set; }
+    public int Id { get; set; }
 
     public int ExperiencePoint { get; set; }
 

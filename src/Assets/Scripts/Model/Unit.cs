@@ -23,11 +23,11 @@ public class Unit {
     [XmlIgnore]
     public Army Army { get { return Army.Find (ArmyId); } }
 
-    public int PositionId { get; private set; }
+    public int PositionId { get; set; }
     [XmlIgnore]
     public Position Position { get { return Position.Find<Position> (PositionId); } }
 
-    public List<Position> Path { get; private set; }
+    public List<Position> Path { get; set; }
     public float PathDistance { get; set; }
 
     public int 兵士数 { get; set; }

@@ -22,6 +22,16 @@ public class NullTechnology : Technology
         get { return String.Empty; }
     }
 
+    public override Kinds Kind
+    {
+        get { return default(Kinds); }
+    }
+
+    public override string Detail()
+    {
+        return String.Empty;
+    }
+
     public override int 補正後開発費用(Clan clan)
     {
         return base.補正後開発費用(clan);

@@ -32,22 +32,22 @@ public class Siege : ActiveRecordBase
     [XmlIgnore]
     public Clan DeffenceClan { get { return Clan.FindWithDeleted(DeffenceClanId); } }
 
-    public int TargetPositionId { get; private set; }
+    public int TargetPositionId { get; set; }
 
     [XmlIgnore]
     public Position TargetPosition { get { return Position.Find<Position>(TargetPositionId); } }
 
-    public List<int> ArrivedArmyIds { get; private set; }
+    public List<int> ArrivedArmyIds { get; set; }
 
     [XmlIgnore]
     public List<Army> ArrivedArmies { get { return ArrivedArmyIds.ConvertAll(armyId => Army.Find(armyId)); } }
 
-    public List<int> ArrivedUnitIds { get; private set; }
+    public List<int> ArrivedUnitIds { get; set; }
 
     [XmlIgnore]
     public int 守備兵数 { get { return 守備側騎士数 + 守備側民兵数; } }
-    public int 守備側騎士数 { get; private set; }
-    public int 守備側民兵数 { get; private set; }
+    public int 守備側騎士数 { get; set; }
+    public int 守備側民兵数 { get; set; }
 
 
     [XmlIgnore]
@@ -81,7 +81,7 @@ public class Siege : ActiveRecordBase
     /// <summary> 攻囲戦期間</summary>
     public int 攻囲戦期間 { get; set;}
     /// <summary>戦闘の終了によりセットされる</summary>
-    public SiegeResult Result { get; private set; }
+    public SiegeResult Result { get; set; }
 
     [XmlIgnore]
     public int 攻撃側民兵人数
@@ -872,14 +872,14 @@ public class Siege : ActiveRecordBase
             IsAttackVictory = isAttackVictory;
         }
 
-        public bool IsAttackVictory { get; private set; }
+        public bool IsAttackVictory { get; set; }
         public bool IsDeffenceVictory { get { return !IsAttackVictory; } }
         public bool IsDeffenceClanFalled { get; set; }
 
-        public int AttackClanId { get; private set; }
+        public int AttackClanId { get; set; }
         public Clan AttackClan { get { return Clan.FindWithDeleted(AttackClanId); } }
 
-        public int DeffenceClanId { get; private set; }
+        public int DeffenceClanId { get; set; }
         public Clan DeffenceClan { get { return Clan.FindWithDeleted(DeffenceClanId); } }
     }
 

@@ -27,9 +27,9 @@ public class Specialty
     }
 
     public int Id { get; set; }
-    public string Name { get; private set; }
-    public int Rank { get; private set; }
-    public int Probability { get; private set; }
+    public string Name { get; set; }
+    public int Rank { get; set; }
+    public int Probability { get; set; }
 
     public Specialty() { }
     public Specialty(int id, string name, int rank, int probability)

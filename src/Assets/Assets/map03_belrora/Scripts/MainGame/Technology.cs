@@ -16,8 +16,8 @@ public abstract class CastleImportationTechnology : Technology
         this.導入期間 = 導入期間;
         this.IsOnlyRelease = isOnlyRelease;
     }
-    public int 導入費用 { get; private set; }
-    public int 導入期間 { get; private set; }
+    public int 導入費用 { get; set; }
+    public int 導入期間 { get; set; }
 
     public virtual bool CanImport(Clan clan, Castle castle)
     {

@@ -19,6 +19,6 @@ public class BattleArmy
     [XmlIgnore]
     public int DeffencePower { get { return Militiaman.DeffencePower + Knight.DeffencePower; } }
 
-    public BattleUnit Militiaman { get; private set; }
-    public BattleUnit Knight { get; private set; }
+    public BattleUnit Militiaman { get; set; }
+    public BattleUnit Knight { get; set; }
 }

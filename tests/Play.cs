@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A game driven through the example host, line by line, as a player types them.</summary>
+public class Play {
+    readonly Host host = new Host();
+
+    public Play() {
+        Random.InitState(1);
+        Lines = host.Start();
+    }
+
+    public List<string> Lines { get; private set; }
+
+    public Play Do(params string[] lines) {
+        foreach (var line in lines) {
+            Lines = host.Do(line);
+            Assert.DoesNotContain(Lines, l => l.StartsWith("no control") || l.StartsWith("unknown line"));
+        }
+        return this;
+    }
+
+    /// <summary>From the title to the game screen, playing the clan of that row of 勢力選択 (1 to 5).</summary>
+    public static Play NewGame(int clanRow = 2) {
+        return new Play().Do("click startButton", "click 選択", "click 選択#" + (clanRow + 1), "click 実行", "click OK");
+    }
+
+    public bool Shows(string text) {
+        return Engine.Screen.Any(control => control.Text == text);
+    }
+
+    public Engine.Control Control(string text) {
+        return host.FindControl(text);
+    }
+
+    /// <summary>The text drawn right after the label with that text (a caption's value).</summary>
+    public string After(string text) {
+        var screen = Engine.Screen.ToList();
+        return screen[screen.FindIndex(control => control.Text == text) + 1].Text;
+    }
+
+    public bool IsQuit { get { return host.IsQuit; } }
+
+    public void NoErrors() {
+        Assert.Empty(Engine.Exceptions);
+    }
+}
