@@ -18,7 +18,7 @@ public class NewGameTests {
 
         Assert.Equal("マクデブラウ", Global.Player.Lord().Name);
         Assert.True(play.Shows("1001年1月"));
-        Assert.Equal("2000", play.After("金"));
+        Assert.Equal("3000", play.After("金"));
         Assert.Equal(Global.Player.MonthTax().ToString(), play.After("月収入"));
         Assert.Equal(Global.Player.YearTax().ToString(), play.After("年収入"));
         Assert.Equal("450/450", play.After("総兵士数"));

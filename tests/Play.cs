@@ -29,6 +29,17 @@ public class Play {
         return new Play().Do("click startButton", "click 選択", "click 選択#" + (clanRow + 1), "click 実行", "click OK");
     }
 
+    /// <summary>命令終了, then OK on every alert that the month shows.</summary>
+    public Play EndMonths(int months = 1) {
+        for (int i = 0; i < months; i++) {
+            Do("click 命令終了");
+            while (Shows("OK")) {
+                Do("click OK");
+            }
+        }
+        return this;
+    }
+
     public bool Shows(string text) {
         return Engine.Screen.Any(control => control.Text == text);
     }
