@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 
 [Serializable]
-[XmlInclude(typeof(MilitiamanUnit)), XmlInclude(typeof(KnightUnit))]
 public abstract class BattleUnit
 {
     public BattleUnit() { }
