@@ -40,6 +40,26 @@ public class Play {
         return this;
     }
 
+    /// <summary>
+    /// A left click on the control with that text ("TEXT" or "TEXT#N") at a point of it that no button drawn above it
+    /// covers (a castle or city window floats above the dialogs that it opens, as Unity's windows do).
+    /// </summary>
+    public Play Press(string text) {
+        var target = Control(text);
+        Assert.NotNull(target);
+        var above = Engine.Screen.SkipWhile(control => control != target).Skip(1)
+            .Where(control => control.Enabled && control.Kind != "Label" && control.Kind != "Box" && control.Kind != "Window")
+            .Where(control => control.Rect.width < Screen.width || control.Rect.height < Screen.height).ToList();
+        for (var y = (int)target.Rect.y + 1; y < target.Rect.yMax; y += 2) {
+            for (var x = (int)target.Rect.x + 1; x < target.Rect.xMax; x += 2) {
+                if (!above.Any(control => control.Rect.Contains(new Vector2(x, y)))) {
+                    return Do("at " + x + " " + y);
+                }
+            }
+        }
+        throw new System.InvalidOperationException(text + " is covered");
+    }
+
     public bool Shows(string text) {
         return Engine.Screen.Any(control => control.Text == text);
     }

@@ -60,6 +60,7 @@ public class TechnologyDevelopment {
 	}
 
 	public static void InitializeFromStart() {
+		initializeData.Clear();
 		data = initializeData;
 	}
 

@@ -60,6 +60,7 @@ public class TechnologyImportation {
 	}
 
 	public static void InitializeFromStart() {
+		initializeData.Clear();
 		data = initializeData;
 	}
 
