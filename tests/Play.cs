@@ -68,10 +68,10 @@ public class Play {
         return host.FindControl(text);
     }
 
-    /// <summary>The text drawn right after the label with that text (a caption's value).</summary>
+    /// <summary>The text drawn right after the control with that text ("TEXT" or "TEXT#N"): a caption's value.</summary>
     public string After(string text) {
         var screen = Engine.Screen.ToList();
-        return screen[screen.FindIndex(control => control.Text == text) + 1].Text;
+        return screen[screen.IndexOf(Control(text)) + 1].Text;
     }
 
     public bool IsQuit { get { return host.IsQuit; } }
