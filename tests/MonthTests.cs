@@ -96,7 +96,9 @@ public class MonthTests {
 
         play.Do("click 命令終了");
         Assert.True(play.Shows("体験版はここで終了です。このゲームを遊んでいただきありがとうございました。"));
-        play.Do("click OK#" + Engine.Screen.Count(control => control.Text == "OK"));
+        while (play.Shows("OK")) {
+            play.Do("click OK");
+        }
         Assert.True(play.Shows("startButton"));
     }
 

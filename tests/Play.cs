@@ -71,7 +71,9 @@ public class Play {
     /// <summary>The text drawn right after the control with that text ("TEXT" or "TEXT#N"): a caption's value.</summary>
     public string After(string text) {
         var screen = Engine.Screen.ToList();
-        return screen[screen.IndexOf(Control(text)) + 1].Text;
+        var control = Control(text);
+        Assert.NotNull(control);
+        return screen[screen.IndexOf(control) + 1].Text;
     }
 
     public bool IsQuit { get { return host.IsQuit; } }

@@ -370,6 +370,7 @@ public class Siege : ActiveRecordBase
     /// <summary>[包囲攻撃しかける]</summary>
     public CommandResult 包囲攻撃()
     {
+        攻囲戦期間++;
         ///-------------
         ///コマンドは包囲が成功してない場合実行不可
         ///-------------
