@@ -22,21 +22,21 @@ public static class InitializeDataSerializer {
     }
 
     public static ScenarioInfo DeserializeScenarioInfoXML(int scenarioNumber) {
-        return Deserialize<ScenarioInfo>(scenarioNumber, typeof(ScenarioInfo).Name, new Type[0]);
+        return Deserialize<ScenarioInfo>(scenarioNumber, typeof(ScenarioInfo).Name, new XmlSerializer(typeof(ScenarioInfo)));
     }
 
     public static List<T> DeserializeAllDataToXML<T>(int scenarioNumber) {
-        return DeserializeSubtypeAllDataToXML<T>(new Type[0], scenarioNumber);
+        return Deserialize<List<T>>(scenarioNumber, typeof(T).Name, new XmlSerializer(typeof(List<T>)));
     }
 
     public static List<T> DeserializeSubtypeAllDataToXML<T>(Type[] types, int scenarioNumber) {
-        return Deserialize<List<T>>(scenarioNumber, typeof(T).Name, types);
+        return Deserialize<List<T>>(scenarioNumber, typeof(T).Name, new XmlSerializer(typeof(List<T>), types));
     }
 
-    private static TResult Deserialize<TResult>(int scenarioNumber, string dataName, Type[] types) {
+    private static TResult Deserialize<TResult>(int scenarioNumber, string dataName, XmlSerializer serializer) {
         var path = Path.Combine(Application.streamingAssetsPath, scenarioDirectory, scenarioDirectoryPrefix + scenarioNumber, dataName + ".xml");
         using (var stream = File.OpenRead(path)) {
-            return (TResult)new XmlSerializer(typeof(TResult), types).Deserialize(stream);
+            return (TResult)serializer.Deserialize(stream);
         }
     }
 }
