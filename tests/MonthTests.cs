@@ -106,13 +106,18 @@ public class MonthTests {
     public void TheLastClanStandingWinsAndTheEndingGoesBackToTheTitle() {
         var play = Play.NewGame();
         Position.All.ForEach(position => position.ChangeDependentClanId(Global.Player.Id));
+        for (int i = 1; i <= 15; i++) {
+            History.Create("戦い" + i);
+        }
 
         play.Do("click 命令終了");
         Assert.True(play.Shows("すべての拠点を我らがものとしました。おめでとうございます。"));
         play.Do("click OK");
 
         Assert.True(play.Shows("タイトルへ"));
-        Assert.True(play.Shows("1001/02  マクデブラウが拠点を全て占領、統一成る。"));
+        Assert.True(play.Shows("1001/01  戦い15") && !play.Shows("1001/02  マクデブラウが拠点を全て占領、統一成る。"));
+        play.Do("click >");
+        Assert.True(play.Shows("1001/02  マクデブラウが拠点を全て占領、統一成る。") && !play.Control(">").Enabled);
         play.Do("click タイトルへ");
         Assert.True(play.Shows("startButton"));
         play.NoErrors();

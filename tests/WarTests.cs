@@ -120,6 +120,34 @@ public class WarTests {
     }
 
     [Fact]
+    public void TheSiegeWindowReportsRefusalAssaultAndRetreat() {
+        var play = Play.NewGame();
+        var siege = BesiegeMuurum();
+        play.Do("pick City_ムールーム");
+        Assert.True(siege.降伏派割合 < 50);
+        play.Press("降伏勧告");
+        Assert.True(play.Shows("敵は降伏勧告を拒否して参りました。"));
+        play.Do("click OK");
+        Assert.False(play.Control("降伏勧告").Enabled);
+
+        var defenders = siege.守備兵数;
+        play.Press("強襲");
+        Assert.True(play.Shows("成功しました！敵に甚大な被害を与えました。") || play.Shows("残念ながら攻撃は撃退されてしまいました。"));
+        play.Do("click OK");
+        Assert.True(play.Shows("実行結果"));
+        Assert.Equal(defenders - siege.守備兵数 + "人", play.After("守備側被害#2"));
+        play.Do("right");
+
+        play.Press("撤退");
+        Assert.True(play.Shows("撤退すると取り消しできません。本当に撤退しますか？"));
+        play.Press("実行");
+        Assert.True(play.Shows("無念です。次こそは雪辱を果たしましょう。"));
+        Assert.Empty(Global.Player.Units);
+        Assert.True(siege.Result.IsDeffenceVictory);
+        play.NoErrors();
+    }
+
+    [Fact]
     public void SiegeCommandsKeepTheirLimits() {
         Play.NewGame();
         var siege = BesiegeMuurum();
