@@ -16,6 +16,7 @@ public static class Program {
             Console.WriteLine("> " + line);
             Print(host.Do(line));
         }
+        UnityEngine.Application.Quit();
     }
 
     static void Print(List<string> lines) {

@@ -6,7 +6,7 @@ using Xunit;
 
 public class SaveLoadTests {
     static string SaveFile(int slot) {
-        return "save\\saveData_" + slot + ".xml";
+        return "save/saveData_" + slot + ".xml";
     }
 
     static Play NewGameWithoutSaves() {
@@ -84,5 +84,17 @@ public class SaveLoadTests {
         Assert.True(play.Shows("1001年1月"));
         Assert.Equal(money, Global.Player.Money);
         play.NoErrors();
+    }
+
+    [Fact]
+    public void ANewGameAfterALoadInTheGameHasNoneOfTheEarlierGamesArmies() {
+        var play = NewGameWithoutSaves();
+        play.Do("click 機能", "click Save", "click SAVE#2");
+        Army.CreateArmyAndUnits(Global.Player, Position.FindByName<Position>("ドルハ"), new List<Position>() { Position.FindByName<Position>("アルヘイム") });
+        play.Do("click Load", "click LOAD#2", "click 機能", "click タイトル", "click 実行");
+        play.Do("click startButton", "click 選択", "click 選択#3", "click 実行", "click OK");
+
+        Assert.Empty(Army.All);
+        Assert.Equal("450/450", play.After("総兵士数"));
     }
 }

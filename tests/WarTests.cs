@@ -120,6 +120,19 @@ public class WarTests {
     }
 
     [Fact]
+    public void AClanThatFallsInTheMonthTakesItsArmiesInTheFieldAlong() {
+        var play = Play.NewGame();
+        Army.CreateArmyAndUnits(Clan.Find(3), Position.FindByName<Position>("ドルハ"), Positions("ホッヒェン", "ムールーム"));
+        Positions("ホッヒェン", "ムールーム").ForEach(position => position.ChangeDependentClanId(1));
+
+        play.EndMonths(2);
+        Assert.True(play.Shows("1001年3月"));
+        Assert.DoesNotContain(Army.All, army => army.ClanId == 3);
+        Assert.DoesNotContain(FieldOperation.All, fieldOperation => fieldOperation.ClanId1 == 3 || fieldOperation.ClanId2 == 3);
+        play.NoErrors();
+    }
+
+    [Fact]
     public void TheSiegeWindowReportsRefusalAssaultAndRetreat() {
         var play = Play.NewGame();
         var siege = BesiegeMuurum();

@@ -142,7 +142,7 @@ namespace UnityEngine
             if (Take(control))
             {
                 float result = control.Rect.width <= 0 ? leftValue
-                    : leftValue + (Engine.ClickPoint.x - control.Rect.x) / control.Rect.width * (rightValue - leftValue);
+                    : leftValue + (Engine.ClickPoint.x - control.Rect.x) / (control.Rect.width - 1) * (rightValue - leftValue);
                 result = Mathf.Clamp(result, System.Math.Min(leftValue, rightValue), System.Math.Max(leftValue, rightValue));
                 if (result != value) changed = true;
                 value = result;

@@ -50,7 +50,7 @@ public static class SaveLoadUtils {
         var results = new StoreDatum[maxSaveCount];
         for (int i = 0; i < results.Length; i++) {
             var filename = filenamePrefix + i + filenameSufix;
-            var filepath = saveDirectory + @"\" + filename;
+            var filepath = saveDirectory + "/" + filename;
             if (File.Exists(filepath)) {
                 results[i] = LoadXMLDatum(i);
             } else {
@@ -72,15 +72,15 @@ public static class SaveLoadUtils {
             Directory.CreateDirectory(saveDirectory);
         }
 
-        if (File.Exists(saveDirectory + @"\" + filename)) {
-            File.Delete(saveDirectory + @"\" + filename);
+        if (File.Exists(saveDirectory + "/" + filename)) {
+            File.Delete(saveDirectory + "/" + filename);
         }
 
         var saveData = CreateSaveDatum();
 
         FileStream stream = null;
         try {
-            stream = new FileStream(saveDirectory + @"\" + filename, FileMode.CreateNew);
+            stream = new FileStream(saveDirectory + "/" + filename, FileMode.CreateNew);
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Serialize(stream, saveData);
         } catch (Exception e) {
@@ -111,7 +111,7 @@ public static class SaveLoadUtils {
         settings.IndentChars = "  ";
         settings.Encoding = Encoding.UTF8;
         try {
-            stream = XmlWriter.Create(saveDirectory + @"\" + filename, settings);
+            stream = XmlWriter.Create(saveDirectory + "/" + filename, settings);
             xmlSerializer.Serialize(stream, saveData);
         } catch (Exception e) {
             GameLog.ErrorException(e);
@@ -142,7 +142,7 @@ public static class SaveLoadUtils {
         StoreDatum saveData = null;
         loadedDatum = null;
         try {
-            stream = new FileStream(saveDirectory + @"\" + filename, FileMode.Open);
+            stream = new FileStream(saveDirectory + "/" + filename, FileMode.Open);
             BinaryFormatter formatter = new BinaryFormatter();
             saveData = formatter.Deserialize(stream) as StoreDatum;
             loadedDatum = saveData;
@@ -175,7 +175,7 @@ public static class SaveLoadUtils {
         var xmlSerializer = new XmlSerializer(typeof(StoreDatum), types.ToArray());
         XmlReader stream = null;
         try {
-            stream = XmlReader.Create(saveDirectory + @"\" + filename);
+            stream = XmlReader.Create(saveDirectory + "/" + filename);
             saveData = xmlSerializer.Deserialize(stream) as StoreDatum;
             loadedDatum = saveData;
         } catch (Exception e) {

@@ -103,6 +103,7 @@ public class FieldOperation: ActiveRecordBase
 
   public static void InitializeFromStart()
   {
+    initializeData.Clear();
     data = initializeData;
   }
 

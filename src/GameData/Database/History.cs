@@ -34,6 +34,7 @@ public class History
 
   public static void InitializeFromStart()
   {
+    initializeData.Clear();
     data = initializeData;
   }
 

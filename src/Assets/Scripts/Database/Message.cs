@@ -35,6 +35,7 @@ public class Message
 
   public static void InitializeFromStart()
   {
+    initializeData.Clear();
     data = initializeData;
   }
 

@@ -28,6 +28,7 @@ public class Army
 
     public static void InitializeFromStart()
     {
+        initializeData.Clear();
         Army.data = initializeData;
     }
 

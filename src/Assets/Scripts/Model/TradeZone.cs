@@ -40,6 +40,7 @@ public class TradeZone
 
     public static void InitializeFromStart ()
     {
+        initializeData.Clear();
         data = initializeData;
     }
 

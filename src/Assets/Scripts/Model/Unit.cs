@@ -88,6 +88,7 @@ public class Unit {
 
     public static void InitializeFromStart ()
     {
+        initializeData.Clear();
         data = initializeData;
     }
 

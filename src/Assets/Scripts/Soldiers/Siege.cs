@@ -283,6 +283,7 @@ public class SiegeGUI : ApplicationGUI {
       AlertWindow.GetBuilder().SetMessage(siege.Result.DeffenceClan.Lord().Name + "はその領地をすべて失った。\n" + "没落は避けられないだろう…。").BuildAndRender();
       Message.Create(siege.Result.DeffenceClan.Lord().Name + "が滅亡しました。");
       History.Create(siege.DeffenceClan.Lord().Name + "が滅亡");
+      siege.DeffenceClan.Units.ForEach(unit => unit.destroy());
       siege.DeffenceClan.Destroy();
     }
   }

@@ -277,7 +277,7 @@ public class YMGUI : ApplicationGUI {
 		IEnumerable<Siege> 攻囲戦 = Siege.All.Reject(siege => siege.IsEnded());
 		
 		foreach (Siege siege in 攻囲戦) {
-			if (siege.AttackClan == null || siege.DeffenceClan == null) {
+			if (siege.AttackClan.IsDeleted() || siege.DeffenceClan.IsDeleted()) {
 				// どちらかが滅んたので、攻囲戦終了
 				List<Army> arrivedArmies = siege.ArrivedArmies;
 				arrivedArmies.ForEach(army => {
@@ -408,6 +408,7 @@ public class YMGUI : ApplicationGUI {
 			messages.Add(clan.Lord().Name + "はその領地をすべて失った。\n没落は避けられないだろう…。");
 			Message.Create(clan.Lord().Name + "が滅亡しました。");
 			History.Create(clan.Lord().Name + "が滅亡");
+			clan.Units.ForEach(unit => unit.destroy());
 			clan.Destroy();
 		});
 		

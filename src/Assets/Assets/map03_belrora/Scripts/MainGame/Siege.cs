@@ -109,6 +109,7 @@ public class Siege : ActiveRecordBase
 
     public static void InitializeFromStart()
     {
+        initializeData.Clear();
         data = initializeData;
     }
 
