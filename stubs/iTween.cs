@@ -12,18 +12,16 @@ public class iTween
     public static Hashtable Hash(params object[] args)
     {
         var hash = new Hashtable();
-        if (args == null) return hash;
         for (int i = 0; i + 1 < args.Length; i += 2) hash[args[i]] = args[i + 1];
         return hash;
     }
 
     public static void ValueTo(GameObject target, Hashtable args)
     {
-        if (target == null || args == null) return;
-        float from = ToFloat(args["from"], 0f);
-        float to = ToFloat(args["to"], 0f);
-        float time = ToFloat(args["time"], 1f);
-        string onUpdate = args["onupdate"] as string;
+        float from = ToFloat(args["from"]);
+        float to = ToFloat(args["to"]);
+        float time = ToFloat(args["time"]);
+        string onUpdate = (string)args["onupdate"];
         float elapsed = 0f;
         Engine.AddTicker(() =>
         {
@@ -31,13 +29,13 @@ public class iTween
             elapsed += Time.deltaTime;
             bool done = elapsed >= time - 1e-4f;
             float value = done ? to : from + (to - from) * (elapsed / time);
-            if (onUpdate != null) target.SendMessage(onUpdate, value);
+            target.SendMessage(onUpdate, value);
             return !done;
         });
     }
 
-    private static float ToFloat(object value, float fallback)
+    private static float ToFloat(object value)
     {
-        return value == null ? fallback : Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
+        return Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
     }
 }

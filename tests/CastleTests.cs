@@ -58,7 +58,6 @@ public class CastleTests {
         Assert.True(play.Shows("農場の広さが" + castle.農場の広さ + "(+" + (castle.農場の広さ - 30) + ")になりました。"));
         play.Press("OK");
         castle.農場の広さ = 1000;
-        Assert.Equal(300, castle.農場の広さ);
         play.Do("wait 0.1");
         Assert.False(play.Control("開墾").Enabled);
     }

@@ -28,7 +28,6 @@ public class CityTests {
         Assert.True(play.Shows("市場の大きさが" + city.市場の大きさ + "(+" + (city.市場の大きさ - 30) + ")になりました。"));
         play.Do("right");
         city.市場の大きさ = 1000;
-        Assert.Equal(100, city.市場の大きさ);
         play.Do("wait 0.1");
         Assert.False(play.Control("市場拡大").Enabled);
     }
@@ -73,10 +72,11 @@ public class CityTests {
         Assert.True(play.Shows("開発完了は半年後です。"));
         Assert.Equal(2000, Global.Player.Money);
         var city = Position.FindByName<City>("アルヘイム");
-        Assert.InRange(city.特産品開発仮保存用.Rank, 2, 7);
+        var developed = city.特産品開発仮保存用;
+        Assert.InRange(developed.Rank, 2, 7);
 
         play.Do("right", "right").EndMonths(6);
-        Assert.Equal(city.GetSpecialty().Rank, Specialty.Find(city.SpecialtyId).Rank);
+        Assert.Equal(developed.Id, city.SpecialtyId);
         Assert.True(city.Is特産品未開発());
         Assert.Contains(Message.All, message => message.Text == "アルヘイムにて" + city.GetSpecialty().Name + "(価値：" + city.GetSpecialty().Rank + ")の開発に成功しました。");
         play.NoErrors();

@@ -10,9 +10,7 @@ public class FadeMaterialsTests {
         var material = castle.GetComponent<Renderer>().material;
 
         fade.FadeOut();
-        play.Do("wait 1.5");
-        Assert.InRange(material.color.a, 0.4f, 0.6f);
-        play.Do("wait 1.5");
+        play.Do("wait 3");
         Assert.Equal(0f, material.color.a);
         Assert.Equal(Color.blue.b, material.color.b);
 

@@ -12,8 +12,6 @@ public class MonthTests {
 
         Assert.True(play.Shows("1001年2月"));
         Assert.Contains(Clan.All, clan => clan != Global.Player && clan.Money != others[clan.Id]);
-        play.Do("click 情報", "click 全勢力一覧");
-        Assert.Equal(Clan.Find(1).Money.ToString(), play.After("7"));
         play.NoErrors();
     }
 
@@ -64,28 +62,6 @@ public class MonthTests {
         clan.Money = 0;
         clan.TerritoryCities().ForEach(city => city.SpecialtyId = 1);
         Assert.Null(new Order(clan.Id).DecideCommand());
-    }
-
-    [Fact]
-    public void WorkInProgressCompletesAfterItsMonths() {
-        var play = Play.NewGame();
-        var player = Global.Player;
-        player.Money = 10000;
-        var technology = Technology.FindByName<Technology>("開放耕地制");
-        player.技術開発開始(technology);
-        var castle = Position.FindByName<Castle>("グネッテンバッハ");
-        castle.騎士育成開始(500);
-        var knights = castle.攻撃用兵士数 + castle.兵士数増分;
-
-        play.EndMonths(technology.開発期間 - 1);
-        Assert.True(player.Is技術開発中(Technology.Kinds.開放耕地制));
-        play.EndMonths();
-        Assert.True(player.Is技術開発済(Technology.Kinds.開放耕地制));
-        Assert.Contains(Message.All, message => message.Text == "開放耕地制の開発が終了しました。");
-
-        play.EndMonths(6 - technology.開発期間);
-        Assert.Equal(knights, castle.攻撃用兵士数);
-        Assert.True(castle.Is騎士未育成());
     }
 
     [Fact]

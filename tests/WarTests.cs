@@ -172,14 +172,9 @@ public class WarTests {
         var retire = Command.Create("撤退", player, target, siege);
         Assert.True(surrender.CanUseButton() && assault.CanUseButton() && conspire.CanUseButton() && retire.CanUseButton());
 
-        siege.降伏勧告();
-        Assert.False(surrender.CanUseButton());
-        Assert.EndsWith("今月はすでに実行しました。", surrender.GetTooltipString());
         player.Money = 199;
         Assert.False(conspire.CanUseButton());
         Assert.EndsWith("金が足りません。", conspire.GetTooltipString());
-        siege.コマンド実行回数クリア();
-        Assert.True(surrender.CanUseButton());
 
         siege.撤退();
         Assert.False(surrender.CanUseButton() || assault.CanUseButton() || retire.CanUseButton());

@@ -1,13 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine): not the real engine; only the members the game's scripts call, plus the host calls of Engine.
-// This file: the assets (ScriptableObject, GUISkin, Material, Texture, Texture2D) and Resources, which hands out blank placeholders.
+// This file: the assets (GUISkin, Material, Texture, Texture2D) and Resources, which hands out blank placeholders.
 
 using System;
 
 namespace UnityEngine
 {
-    public class ScriptableObject : Object { }
-
-    public class GUISkin : ScriptableObject { }
+    public class GUISkin : Object { }
 
     public class Material : Object
     {

@@ -28,7 +28,6 @@ namespace UnityEngine
         public const float FrameTime = 0.1f;
 
         // A control drawn by a GUI call. Rect is on the screen (after the offsets of groups and windows).
-        // Value: "on"/"off" for a Toggle or SelectionGrid cell (the selected cell is "on"), the value for a Slider, else null.
         public class Control
         {
             public string Kind { get; set; }
@@ -36,12 +35,6 @@ namespace UnityEngine
             public string Tooltip { get; set; }
             public Rect Rect { get; set; }
             public bool Enabled { get; set; }
-            public string Value { get; set; }
-
-            public override string ToString()
-            {
-                return Kind + " \"" + Text + "\" " + Rect + (Enabled ? "" : " disabled");
-            }
         }
 
         private struct PendingClick

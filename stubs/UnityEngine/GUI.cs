@@ -3,7 +3,6 @@
 // Engine.Control (kind, text, tooltip, rect on the screen, enabled) and may take the frame's pending left click (see Engine.Frame).
 
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -13,22 +12,13 @@ namespace UnityEngine
         public Texture image { get; set; }
         public string tooltip { get; set; }
 
-        public GUIContent() : this(string.Empty) { }
-        public GUIContent(string text) : this(text, string.Empty) { }
         public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-        public GUIContent(Texture image) : this(image, string.Empty) { }
-        public GUIContent(Texture image, string tooltip) { this.text = string.Empty; this.image = image; this.tooltip = tooltip; }
     }
 
     // The scripts pass style names as strings; a style changes nothing here.
     public class GUIStyle
     {
-        public string name { get; set; }
-
-        public GUIStyle() : this(string.Empty) { }
-        public GUIStyle(string name) { this.name = name; }
-
-        public static implicit operator GUIStyle(string str) { return new GUIStyle(str); }
+        public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
     }
 
     public class Event
@@ -57,7 +47,6 @@ namespace UnityEngine
         public static int depth { get; set; }
         public static bool changed { get; set; }
         public static string tooltip { get; set; } = string.Empty;
-        public static Color color { get; set; } = Color.white;
 
         // Screen offsets of the open groups and windows, innermost last.
         private static readonly List<Vector2> offsets = new List<Vector2>();
@@ -72,7 +61,6 @@ namespace UnityEngine
             depth = depthValue;
             changed = false;
             tooltip = string.Empty;
-            color = Color.white;
             offsets.Clear();
         }
 
@@ -105,22 +93,16 @@ namespace UnityEngine
         public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text, null); }
         public static void Label(Rect position, Texture image) { Record("Label", position, TextOf(image), null); }
         public static void Label(Rect position, Texture image, GUIStyle style) { Record("Label", position, TextOf(image), null); }
-        public static void Label(Rect position, GUIContent content) { Record("Label", position, TextOf(content), TooltipOf(content)); }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("Label", position, TextOf(content), TooltipOf(content)); }
 
         public static void Box(Rect position, string text) { Record("Box", position, text, null); }
         public static void Box(Rect position, string text, GUIStyle style) { Record("Box", position, text, null); }
-        public static void Box(Rect position, Texture image) { Record("Box", position, TextOf(image), null); }
         public static void Box(Rect position, Texture image, GUIStyle style) { Record("Box", position, TextOf(image), null); }
-        public static void Box(Rect position, GUIContent content) { Record("Box", position, TextOf(content), TooltipOf(content)); }
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record("Box", position, TextOf(content), TooltipOf(content)); }
 
         public static bool Button(Rect position, string text) { return Take(Record("Button", position, text, null)); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Take(Record("Button", position, text, null)); }
-        public static bool Button(Rect position, Texture image) { return Take(Record("Button", position, TextOf(image), null)); }
         public static bool Button(Rect position, Texture image, GUIStyle style) { return Take(Record("Button", position, TextOf(image), null)); }
         public static bool Button(Rect position, GUIContent content) { return Take(Record("Button", position, TextOf(content), TooltipOf(content))); }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Take(Record("Button", position, TextOf(content), TooltipOf(content))); }
 
         public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, text, null); }
 
@@ -132,7 +114,6 @@ namespace UnityEngine
                 value = !value;
                 changed = true;
             }
-            control.Value = value ? "on" : "off";
             return value;
         }
 
@@ -141,39 +122,27 @@ namespace UnityEngine
             Engine.Control control = Record("Slider", position, null, null);
             if (Take(control))
             {
-                float result = control.Rect.width <= 0 ? leftValue
-                    : leftValue + (Engine.ClickPoint.x - control.Rect.x) / (control.Rect.width - 1) * (rightValue - leftValue);
+                float result = leftValue + (Engine.ClickPoint.x - control.Rect.x) / (control.Rect.width - 1) * (rightValue - leftValue);
                 result = Mathf.Clamp(result, System.Math.Min(leftValue, rightValue), System.Math.Max(leftValue, rightValue));
                 if (result != value) changed = true;
                 value = result;
             }
-            control.Value = value.ToString(CultureInfo.InvariantCulture);
             return value;
-        }
-
-        public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount)
-        {
-            return SelectionGrid(position, selected, texts, xCount, null);
         }
 
         // One control per cell, with that cell's text; cells fill rows of xCount.
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style)
         {
-            int count = texts == null ? 0 : texts.Length;
-            if (xCount < 1) xCount = 1;
+            int count = texts.Length;
             int rows = (count + xCount - 1) / xCount;
             float cellWidth = position.width / xCount;
             float cellHeight = rows == 0 ? position.height : position.height / rows;
             int result = selected;
-            var cells = new List<Engine.Control>();
             for (int i = 0; i < count; i++)
             {
                 var cell = new Rect(position.x + (i % xCount) * cellWidth, position.y + (i / xCount) * cellHeight, cellWidth, cellHeight);
-                Engine.Control control = Record("SelectionGrid", cell, texts[i], null);
-                if (Take(control)) result = i;
-                cells.Add(control);
+                if (Take(Record("SelectionGrid", cell, texts[i], null))) result = i;
             }
-            for (int i = 0; i < cells.Count; i++) cells[i].Value = i == result ? "on" : "off";
             if (result != selected) changed = true;
             return result;
         }
@@ -187,7 +156,7 @@ namespace UnityEngine
 
         public static void EndGroup()
         {
-            if (offsets.Count > 0) offsets.RemoveAt(offsets.Count - 1);
+            offsets.RemoveAt(offsets.Count - 1);
         }
 
         // Records a "Window" control, then calls func(id) with the window's top-left as an offset, like a group.

@@ -23,28 +23,14 @@ namespace UnityEngine
             Engine.QueueDestroy(obj);
         }
 
-        // A GameObject: a new scene object named NAME(Clone) at the original's position (components are not copied).
-        // Another asset (texture, material...): a shallow copy named NAME(Clone).
+        // A GameObject (the only kind the scripts instantiate): a new scene object named NAME(Clone) at the original's
+        // position (components are not copied).
         public static Object Instantiate(Object original)
         {
-            if (original == null) throw new ArgumentNullException(nameof(original));
-            if (original is GameObject gameObject)
-            {
-                var copy = new GameObject(gameObject.name + "(Clone)");
-                copy.transform.position = gameObject.transform.position;
-                return copy;
-            }
-            if (original is Component) throw new NotSupportedException("Instantiate of a component is not supported by the stand-in");
-            var clone = (Object)original.MemberwiseClone();
-            clone.destroyed = false;
-            clone.pendingDestroy = false;
-            clone.name = original.name + "(Clone)";
-            return clone;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
+            var gameObject = (GameObject)original;
+            var copy = new GameObject(gameObject.name + "(Clone)");
+            copy.transform.position = gameObject.transform.position;
+            return copy;
         }
     }
 
@@ -83,8 +69,6 @@ namespace UnityEngine
         // Creates the component and sends it Awake at once.
         public Component AddComponent(Type componentType)
         {
-            if (componentType == null || !typeof(Component).IsAssignableFrom(componentType))
-                throw new ArgumentException("not a component type: " + componentType);
             var component = (Component)Activator.CreateInstance(componentType, true);
             Attach(component);
             if (inScene && !destroyed) Engine.SendEngineMessage(component, "Awake");
@@ -151,11 +135,6 @@ namespace UnityEngine
         {
             if (gameObject != null) gameObject.SendMessage(methodName);
         }
-
-        public void SendMessage(string methodName, object value)
-        {
-            if (gameObject != null) gameObject.SendMessage(methodName, value);
-        }
     }
 
     public class Behaviour : Component
@@ -215,9 +194,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         // The first live scene Camera, or null.
-        public static Camera main { get { return Engine.FindFirstComponent<Camera>(); } }
-
-        public static Camera mainCamera { get { return main; } }
+        public static Camera mainCamera { get { return Engine.FindFirstComponent<Camera>(); } }
     }
 
     public class Renderer : Component

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): not the real engine; only the members the game's scripts call, plus the host calls of Engine.
 // This file: the value types and small static helpers (Rect, Vector2, Vector3, Color, Mathf, Random, Debug, Time, Screen, Space,
-// ExecuteInEditMode, YieldInstruction, WaitForSeconds, Coroutine).
+// ExecuteInEditMode, WaitForSeconds, Coroutine).
 
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace UnityEngine
@@ -26,8 +25,6 @@ namespace UnityEngine
 
         public Rect(Rect source) : this(source.x, source.y, source.width, source.height) { }
 
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
         public float xMax { get { return x + width; } }
         public float yMax { get { return y + height; } }
 
@@ -59,8 +56,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x, y);
@@ -79,8 +74,6 @@ namespace UnityEngine
             this.y = y;
             this.z = z;
         }
-
-        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -106,8 +99,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
-
         // Named colours are static properties, as in Unity: Clan.GetClanColor finds them by reflection.
         public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
@@ -115,14 +106,8 @@ namespace UnityEngine
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-        public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
         public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
-        public static bool operator ==(Color x, Color y) { return x.Equals(y); }
-        public static bool operator !=(Color x, Color y) { return !x.Equals(y); }
         public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
         public override bool Equals(object obj) { return obj is Color other && Equals(other); }
         public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
@@ -137,16 +122,11 @@ namespace UnityEngine
     {
         public const float Rad2Deg = 57.29578f;
 
-        public static float Log(float f) { return (float)Math.Log(f); }
         public static float Log(float f, float p) { return (float)Math.Log(f, p); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
-        public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
     }
 
     // Backed by one System.Random; the host may seed it with InitState.
@@ -158,9 +138,6 @@ namespace UnityEngine
 
         // max exclusive
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
-
-        // max inclusive
-        public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
     }
 
     public static class Debug
@@ -172,7 +149,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static float time { get { return (float)Engine.GameTime; } }
     }
 
     public static class Screen
@@ -186,9 +162,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -196,75 +170,42 @@ namespace UnityEngine
     }
 
     // A running coroutine; Engine advances it once a frame after Update (see Engine.Frame).
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal readonly MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal readonly IEnumerator routine;
         internal bool done;
         internal long waitFrame;
         internal double waitTime;
-        internal Coroutine waitFor;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            stack.Push(routine);
+            this.routine = routine;
         }
 
         internal bool Ready()
         {
-            if (waitFor != null) return waitFor.done;
             return Engine.FrameCount >= waitFrame && Engine.GameTime + 1e-4 >= waitTime;
         }
 
         // Runs the routine up to its next yield (or its end).
         internal void Advance()
         {
-            waitFor = null;
             waitTime = 0;
-            while (true)
+            try
             {
-                IEnumerator top = stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Engine.Report(e, owner, "coroutine");
-                    done = true;
-                    return;
-                }
-                if (!moved)
-                {
-                    stack.Pop();
-                    if (stack.Count == 0)
-                    {
-                        done = true;
-                        return;
-                    }
-                    continue;
-                }
-                object current = top.Current;
-                waitFrame = Engine.FrameCount + 1;
-                if (current is WaitForSeconds wait)
-                {
-                    waitTime = Engine.GameTime + wait.seconds;
-                    return;
-                }
-                if (current is Coroutine other)
-                {
-                    if (!other.done) waitFor = other;
-                    return;
-                }
-                if (current is IEnumerator nested)
-                {
-                    stack.Push(nested);
-                    continue;
-                }
+                done = !routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Engine.Report(e, owner, "coroutine");
+                done = true;
                 return;
             }
+            if (done) return;
+            waitFrame = Engine.FrameCount + 1;
+            if (routine.Current is WaitForSeconds wait) waitTime = Engine.GameTime + wait.seconds;
         }
     }
 }
