@@ -9,7 +9,6 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text { get; set; }
-        public Texture image { get; set; }
         public string tooltip { get; set; }
 
         public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
@@ -86,14 +85,12 @@ namespace UnityEngine
         }
 
         private static string TextOf(Texture image) { return image == null ? string.Empty : image.name; }
-        private static string TextOf(GUIContent content) { return content == null ? string.Empty : content.image != null ? content.image.name : content.text; }
-        private static string TooltipOf(GUIContent content) { return content == null ? string.Empty : content.tooltip; }
 
         public static void Label(Rect position, string text) { Record("Label", position, text, null); }
         public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text, null); }
         public static void Label(Rect position, Texture image) { Record("Label", position, TextOf(image), null); }
         public static void Label(Rect position, Texture image, GUIStyle style) { Record("Label", position, TextOf(image), null); }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("Label", position, TextOf(content), TooltipOf(content)); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("Label", position, content.text, content.tooltip); }
 
         public static void Box(Rect position, string text) { Record("Box", position, text, null); }
         public static void Box(Rect position, string text, GUIStyle style) { Record("Box", position, text, null); }
@@ -102,7 +99,7 @@ namespace UnityEngine
         public static bool Button(Rect position, string text) { return Take(Record("Button", position, text, null)); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Take(Record("Button", position, text, null)); }
         public static bool Button(Rect position, Texture image, GUIStyle style) { return Take(Record("Button", position, TextOf(image), null)); }
-        public static bool Button(Rect position, GUIContent content) { return Take(Record("Button", position, TextOf(content), TooltipOf(content))); }
+        public static bool Button(Rect position, GUIContent content) { return Take(Record("Button", position, content.text, content.tooltip)); }
 
         public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, text, null); }
 
