@@ -42,6 +42,9 @@ public class CastleTests {
         Assert.Equal(knights, castle.攻撃用兵士数);
         Assert.Contains(Message.All, message => message.Text == "グネッテンバッハにて騎士育成が完了し、騎士が" + castle.騎士育成数算出(700) + "増えました。");
         play.NoErrors();
+
+        Global.Player.Money = 50;
+        Assert.True(System.Threading.Tasks.Task.Run(() => castle.騎士育成費用()).Wait(5000));
     }
 
     [Fact]
@@ -82,6 +85,16 @@ public class CastleTests {
         Assert.True(play.Shows("導入済"));
         Assert.Contains(Message.All, message => message.Text == "グネッテンバッハにて開放耕地制の導入が終了しました。");
         play.NoErrors();
+    }
+
+    [Fact]
+    public void 技術導入TurnsItsPages() {
+        var play = Play.NewGame();
+        Technology.All.Add(new 水車(13, "水車", 100, 1, 100, 1));
+        play.Do("pick Castle_グネッテンバッハ").Press("技術導入").Press(">");
+        Assert.Equal("2", play.After("page"));
+        Assert.False(play.Control(">").Enabled);
+        Assert.True(play.Control("<").Enabled);
     }
 
     [Fact]

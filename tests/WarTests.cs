@@ -8,6 +8,11 @@ public class WarTests {
         return names.Select(name => Position.FindByName<Position>(name)).ToList();
     }
 
+    /// <summary>The length of the roads along a path.</summary>
+    static float RoadLength(List<Position> path) {
+        return path.Zip(path.Skip(1), (from, to) => Highway.FindByPosition1IdAndPosition2Id(from.Id, to.Id).Distance).Sum();
+    }
+
     static int Count(string objectName) {
         return Engine.Objects.Count(gameObject => gameObject.name == objectName);
     }
@@ -46,6 +51,7 @@ public class WarTests {
         var army = Army.All.Single();
         Assert.Equal(Global.Player, army.Clan);
         Assert.Equal(450, army.総兵士数);
+        army.Units.ForEach(unit => Assert.Equal(RoadLength(unit.Path), unit.PathDistance));
         Assert.Equal(0, Position.FindByName<Castle>("グネッテンバッハ").攻撃用兵士数);
         Assert.Equal(1800, Position.FindByName<City>("アルヘイム").人口);
         Assert.Equal(1, Count("WarPositionMark(Clone)"));
@@ -67,6 +73,34 @@ public class WarTests {
         Assert.Empty(player.出兵可能拠点(target));
         Assert.Contains(target, player.SendableArmyPositions());
         Assert.DoesNotContain(Position.FindByName<Position>("ホッヒェン"), player.SendableArmyPositions());
+
+        var home = Position.FindByName<Position>("メンスブルク");
+        Army.CreateArmyAndUnits(player, home, Positions("グネッテンバッハ"));
+        Assert.False(home.IsAimed());
+        Army.CreateArmyAndUnits(Clan.Find(1), home, Positions("カーム"));
+        Assert.True(home.IsAimed());
+    }
+
+    [Fact]
+    public void AMarchIsSplitIntoItsMonthsEachStartingWhereTheLastEnded() {
+        Play.NewGame();
+        var path = Positions("ミール", "デーゼムバッハ", "ヴィッター", "レム", "ギムンベルク");
+        var unit = new Unit() { Path = path, PathDistance = RoadLength(path), Arm = new Militiaman() };
+
+        var months = unit.CreatePathsArrayPerMonth();
+
+        Assert.Equal(new[] { "ミール デーゼムバッハ ・", "・ ヴィッター ・", "・ レム ギムンベルク" },
+            months.Select(month => string.Join(" ", month.Select(point => path.Find(position => position.GameObject.transform == point)?.Name ?? "・"))));
+        Assert.Equal(unit.到着期間, months.Count);
+        Assert.Equal(5, unit.Path.Count);
+        for (int i = 1; i < months.Count; i++) {
+            Assert.Equal(months[i - 1].Last().position, months[i].First().position);
+        }
+
+        var from = path[0].GameObject.transform.position;
+        var toward = Highway.GetPosition(from, 5, Highway.GetAngle(path[0].GameObjectName, path[1].GameObjectName));
+        Assert.Equal(from.x + 5, toward.x, 3);
+        Assert.Equal(from.z, toward.z, 3);
     }
 
     [Fact]
@@ -79,6 +113,16 @@ public class WarTests {
         Assert.True(play.Shows("技術説明"));
         play.Do("right");
         Assert.False(play.Shows("技術説明"));
+
+        var rect = new Rect(100, 100, 300, 200);
+        var window = ModalWindow.GetBuilder().SetWindowRect(rect).SetRenderWindow(() => { }).SetGUIManagerIndex(3).BuildAndRender();
+        play.Do("wait 0.1");
+        ModalWindow.GetBuilder(window).SetWindowRect(rect).SetRenderWindow(() => GUI.Label(new Rect(0, 0, 100, 30), "再利用")).BuildAndRender();
+        play.Do("wait 0.1");
+        Assert.True(play.Shows("再利用"));
+        play.Do("right");
+        Assert.False(play.Shows("再利用"));
+        play.NoErrors();
     }
 
     /// <summary>The player's army besieging ムールーム, the last position of ローゼンハイム.</summary>
@@ -183,6 +227,30 @@ public class WarTests {
     }
 
     [Fact]
+    public void AnAssaultWithEvenOddsTakesTheFortressWhenItSucceeds() {
+        Play.NewGame();
+        var trebuchet = Technology.FindByName<Technology>("トレバシェット");
+        Global.Player.技術開発開始(trebuchet);
+        Global.Player.技術開発完了(trebuchet);
+        var dolha = Position.FindByName<Position>("ドルハ");
+        var army = Army.CreateArmyAndUnits(Global.Player, dolha, Positions("アルヘイム", "メンスブルク"));
+        var siege = new Siege(dolha.Id, new List<int>() { army.Id }, army.Units.ConvertAll(unit => unit.Id));
+        siege.守備側民兵数 = 70;
+        siege.抗戦派割合 = 100;
+        Assert.True(siege.強襲成功確率 >= 50);
+        Assert.False(siege.降伏勧告().IsSurrendered);
+
+        Siege.CommandResult result;
+        do {
+            result = siege.強襲();
+        } while (!result.IsSuccess && siege.Result == null);
+
+        Assert.True(result.IsSurrendered);
+        Assert.True(siege.Result.IsAttackVictory);
+        Assert.Equal(Global.Player, dolha.DependentClan());
+    }
+
+    [Fact]
     public void TheSiegeGoesOnMonthAfterMonth() {
         var play = Play.NewGame();
         var siege = BesiegeMuurum();
@@ -199,6 +267,19 @@ public class WarTests {
     }
 
     [Fact]
+    public void ThePlayersArmiesFightOnThePlayersSideWhereverTheyComeInTheMonth() {
+        var play = Play.NewGame();
+        var dolha = Position.FindByName<Position>("ドルハ");
+        Army.CreateArmyAndUnits(Clan.Find(1), dolha, Positions("カーム"));
+        Army.CreateArmyAndUnits(Global.Player, dolha, Positions("アルヘイム"));
+        play.Do("click 命令終了");
+        var battle = FieldOperation.All.Single();
+        Assert.Equal(Global.Player, battle.Clan1);
+        Assert.All(battle.Armies1, army => Assert.Equal(Global.Player, army.Clan));
+        Assert.All(battle.Armies2, army => Assert.Equal(Clan.Find(1), army.Clan));
+    }
+
+    [Fact]
     public void TheFieldBattleIsFoughtRoundByRoundUntilOneSideIsGone() {
         var play = Play.NewGame();
         var battle = BattleAtDolha();
@@ -206,7 +287,7 @@ public class WarTests {
         Assert.True(play.Shows("ドルハの戦い"));
         Assert.True(play.Shows("マクデブラウ軍") && play.Shows("ヴァルデック軍"));
 
-        play.Do("click 戦闘");
+        play.Do("click 戦闘", "click 戦闘");
         Assert.False(play.Control("閉じる").Enabled);
         for (int i = 0; i < 10 && !play.Shows("我が軍の勝利です！"); i++) {
             play.Do("wait 2");
@@ -215,7 +296,7 @@ public class WarTests {
         Assert.Equal(0, battle.BattleArmy2.Count);
         play.Do("click OK");
         Assert.Empty(FieldOperation.All);
-        Assert.Contains(History.All, history => history.Text == "ドルハにおける戦いに勝利");
+        Assert.Single(History.All, history => history.Text == "ドルハにおける戦いに勝利");
         play.NoErrors();
     }
 

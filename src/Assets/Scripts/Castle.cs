@@ -335,7 +335,7 @@ public class Castle : Position {
 
   public int 騎士育成費用() {
     int 費用 = 0;
-    while (true) {
+    while (DependentClan().IsEnoughMoney(100)) {
       費用 = UnityEngine.Random.Range(100, 1000);
       if (費用 <= DependentClan().Money) {
         break;

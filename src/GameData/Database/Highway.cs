@@ -107,13 +107,13 @@ public class Highway
   /// </summary>
   public static Vector3 GetPosition(Vector3 basic, float distance, float angle)
   {
-    float x = (float)(distance * Math.Cos(angle));
-    float z = (float)(distance * Math.Sin(angle));
+    float x = (float)(distance * Math.Sin(angle * Math.PI / 180));
+    float z = (float)(distance * Math.Cos(angle * Math.PI / 180));
 
     basic.x = basic.x + x;
     basic.z = basic.z + z;
 
-    Vector3 destination = new Vector3(basic.x + x, basic.y, basic.z + z);
+    Vector3 destination = new Vector3(basic.x, basic.y, basic.z);
 
     return destination;
   }

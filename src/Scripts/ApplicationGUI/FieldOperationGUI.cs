@@ -129,12 +129,14 @@ public class FieldOperationGUI : ApplicationGUI {
                     Size commandeButtonSize = new Size(120, 30);
                     Rect commandButtonGroupRect = new Rect((windowSize.W - commandeButtonSize.W * 3) / 2, myArmyGroupRect.y + myArmyGroupRect.height, commandeButtonSize.W * 3, commandeButtonSize.H);
                     GUI.BeginGroup(commandButtonGroupRect);
+                    GUI.enabled = isCloseButtonEnabled;
                     if (GUI.Button(new Rect(0, 0, commandeButtonSize.W, commandeButtonSize.H), "戦闘")) {
                         クリックSE.Play();
                         isCloseButtonEnabled = false;
                         guiCloser.IsCloserEnabled = false;
                         StartBattle();
                     }
+                    GUI.enabled = true;
                     if (GUI.Button(new Rect(commandeButtonSize.W, 0, commandeButtonSize.W, commandeButtonSize.H), "撤退")) {
                         クリックSE.Play();
                         ConfirmWindow.GetBuilder()

@@ -32,7 +32,7 @@ public static class GUIManager {
         if (index == null) {
             WindowHierarchy.Add(new List<MonoBehaviour>() { window });
         } else {
-            var list = WindowHierarchy.ElementAt(index.Value);
+            var list = WindowHierarchy.ElementAtOrDefault(index.Value);
             if (list == null) {
                 WindowHierarchy.Add(new List<MonoBehaviour>() { window});
             } else {

@@ -161,7 +161,7 @@ public abstract class Position
     /// <summary> 侵攻を受けているかどうか </summary>
     public bool IsAimed()
     {
-        return AimedClans().IsNotEmpty();
+        return AimedAttackUnits().IsNotEmpty();
     }
 
     /// <summary> 所属部族のインスタンスを返す </summary>
@@ -327,11 +327,7 @@ public abstract class Position
     /// <summary> ルート上の距離を算出 </summary>
     public static float GetDistance(List<Position> root)
     {
-        return root.Inject(0f, (result, position) =>
-        {
-            result += position.Cost;
-            return result;
-        });
+        return root[0].Cost;
     }
     // @END ダイクストラ}}}
 

@@ -41,15 +41,15 @@ public class ModalWindow : MonoBehaviour {
 
             modalWindow.WindowRect = WindowRect;
             modalWindow.RenderWindow = RenderWindow;
-            modalWindow.OnOk = OnOk;
-            modalWindow.OnCancel = OnCancel;
-            modalWindow.OnCheck = OnCheck;
+            modalWindow.OnOk = OnOk ?? modalWindow.OnOk;
+            modalWindow.OnCancel = OnCancel ?? modalWindow.OnCancel;
+            modalWindow.OnCheck = OnCheck ?? modalWindow.OnCheck;
             modalWindow.Depth = Depth ?? 0;
-            modalWindow.IsRenderOKButton = IsRenderOKButton;
-            modalWindow.IsRenderCancelButton = IsRenderCancelButton;
-            modalWindow.IsRenderCloseButton = IsRenderCloseButton;
-            modalWindow.IsCloseOnRightMouseDown = IsCloseOnRightMouseDown;
-            modalWindow.IsDestroyMyself = IsDestroyMyself;
+            modalWindow.IsRenderOKButton = IsRenderOKButton ?? modalWindow.IsRenderOKButton;
+            modalWindow.IsRenderCancelButton = IsRenderCancelButton ?? modalWindow.IsRenderCancelButton;
+            modalWindow.IsRenderCloseButton = IsRenderCloseButton ?? modalWindow.IsRenderCloseButton;
+            modalWindow.IsCloseOnRightMouseDown = IsCloseOnRightMouseDown ?? modalWindow.IsCloseOnRightMouseDown;
+            modalWindow.IsDestroyMyself = IsDestroyMyself ?? modalWindow.IsDestroyMyself;
             modalWindow.GUIManagerIndex = GUIManagerIndex;
             modalWindow.CustomSkin = (Resources.Load("NecromancerGUI") as GUISkin);
 

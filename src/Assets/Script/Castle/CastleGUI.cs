@@ -223,6 +223,7 @@ public class CastleGUI : ApplicationGUI {
         Size contentSize = new Size(100, 30);
         int rowSizeH = 40;
         int colSpace = 10;
+        int currentPage = 1;
 
         Rect windowRect = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
         ModalWindow.GetBuilder(null).SetWindowRect(windowRect).
@@ -238,7 +239,6 @@ public class CastleGUI : ApplicationGUI {
             GUI.Label(new Rect((captionSize.W + colSpace) * 2, 0, captionSize.W, captionSize.H), "導入期間", "BoldOutLineText");
             GUI.Label(new Rect((captionSize.W + colSpace) * 3, 0, captionSize.W, captionSize.H), "Status", "BoldOutLineText");
             GUI.EndGroup();
-            int currentPage = 1;
             int pageSize = 5;
             var paginator = new Paginator<CastleImportationTechnology>(Technology.CastleImportationTechnologies, pageSize, currentPage);
             Rect contentRect = new Rect(captionRect.x, captionRect.y + captionRect.height, (captionSize.W + colSpace) * 4 + colSpace, captionSize.H * 5);

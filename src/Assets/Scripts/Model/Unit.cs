@@ -147,7 +147,7 @@ public class Unit {
         }
 
         var result = new List<Transform[]> ();
-        var path = Path;
+        var path = new List<Position> (Path);
 
         float montlyDistance = 0;
         Transform monthlyEndTransform = null;
@@ -182,10 +182,10 @@ public class Unit {
             }
 
 
-            float 検討中の飛行距離 = 0;
+            float 検討中の飛行距離 = montlyDistance;
             int loopStart = 0;
 
-            for(int j = 0; j < path.Count; j++)
+            for(int j = 0; j < path.Count - 1; j++)
             {
                 Highway highway = Highway.FindByPosition1IdAndPosition2Id (path[j].Id, path[j + 1].Id);
                 検討中の飛行距離 += highway.Distance;
@@ -196,8 +196,13 @@ public class Unit {
                 }
             }
 
+            if (検討中の飛行距離 < Arm.MigrationLength) {
+                monthlyPath.AddRange (path.ConvertAll (position => position.GameObject.transform));
+                result.Add (monthlyPath.ToArray ());
+                break;
+            }
 
-            var 確定飛行距離 = 0f;
+            var 確定飛行距離 = montlyDistance;
             for (int j = 0; j < loopStart; j++) {
                 Highway highway = Highway.FindByPosition1IdAndPosition2Id (path[j].Id, path[j + 1].Id);
                 確定飛行距離 += highway.Distance;
@@ -205,9 +210,10 @@ public class Unit {
 
             if (確定飛行距離 == Arm.MigrationLength) {
                 var range = path.GetRange (0, loopStart + 1).ConvertAll (position => position.GameObject.transform);
-                result.Add (range.ToArray ());
+                monthlyPath.AddRange (range);
+                result.Add (monthlyPath.ToArray ());
 
-                path.RemoveRange (0, loopStart + 1);
+                path.RemoveRange (0, loopStart);
                 monthlyEndTransform = null;
                 montlyDistance = 0;
                 continue;
@@ -216,19 +222,19 @@ public class Unit {
             if (確定飛行距離 < Arm.MigrationLength) {
                 var 残飛行予定距離 = Arm.MigrationLength - 確定飛行距離;
 
-                var angle = Highway.GetAngle (this.Path [loopStart].GameObjectName, this.Path [loopStart + 1].GameObjectName);
+                var angle = Highway.GetAngle (path [loopStart].GameObjectName, path [loopStart + 1].GameObjectName);
                 var newPosition = Highway.GetPosition (path [loopStart].GameObject.transform.position, 残飛行予定距離, angle);
 
                 var newGameObject = new GameObject ();
                 newGameObject.transform.position = newPosition;
 
-                monthlyPath = path.GetRange (0, loopStart+1).ConvertAll (position => position.GameObject.transform);
+                monthlyPath.AddRange (path.GetRange (0, loopStart+1).ConvertAll (position => position.GameObject.transform));
                 monthlyPath.Add (newGameObject.transform);
                 result.Add (monthlyPath.ToArray ());
 
                 path.RemoveRange (0, loopStart+1);
                 monthlyEndTransform = newGameObject.transform;
-                montlyDistance = 残飛行予定距離;
+                montlyDistance = 検討中の飛行距離 - Arm.MigrationLength;
                 continue;
             }
         }

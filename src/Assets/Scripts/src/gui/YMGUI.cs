@@ -575,7 +575,7 @@ public class YMGUI : ApplicationGUI {
 						AlertWindow.GetBuilder().SetMessage(message);
 						Message.Create(message);
 					} else {
-						FieldOperation.Create(position.Id, armies1.ConvertAll(army => army.Id), armies2.ConvertAll(army => army.Id), units2.ConvertAll(unit => unit.Id), units1.ConvertAll(unit => unit.Id));
+						FieldOperation.Create(position.Id, armies2.ConvertAll(army => army.Id), armies1.ConvertAll(army => army.Id), units2.ConvertAll(unit => unit.Id), units1.ConvertAll(unit => unit.Id));
 						string message = "我が軍と" + clan1.Lord().Name + "の軍が" + position.Name + "にて遭遇しました！";
 						AlertWindow.GetBuilder().SetMessage(message);
 						Message.Create(message);

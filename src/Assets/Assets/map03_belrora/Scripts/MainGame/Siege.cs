@@ -581,7 +581,7 @@ public class Siege : ActiveRecordBase
             int 抗戦派割合変動値 = 抗戦派割合変動値算出(守備兵被害, 部隊当たり攻撃兵被害, 5f);
 
             //強襲陥落成功
-            if (Is強襲陥落成功(効果係数))
+            if (Is強襲陥落成功(強襲成功確率))
             {
                 陥落();
                 return new CommandResult(true, true, 守備兵被害, 部隊当たり攻撃兵被害, 抗戦派割合変動値);
@@ -707,7 +707,7 @@ public class Siege : ActiveRecordBase
         // 降伏失敗
         else
         {
-            return new CommandResult(false, true, 0, 0, 0);
+            return new CommandResult(false, false, 0, 0, 0);
         }
     }
 
@@ -894,7 +894,7 @@ public class Siege : ActiveRecordBase
         public CommandResult(bool isSuccess, bool isSurrendered, int 守備兵被害, int 攻撃兵被害, int 抗戦派割合変動値)
         {
             IsSuccess = isSuccess;
-            IsSurrendered = IsSurrendered;
+            IsSurrendered = isSurrendered;
             this.守備兵被害 = 守備兵被害;
             this.攻撃兵被害 =  攻撃兵被害;
             this.抗戦派割合変動値 = 抗戦派割合変動値;
