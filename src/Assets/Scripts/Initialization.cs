@@ -18,7 +18,7 @@ public class Initialization : MonoBehaviour {
 
 	void Start () 
     {
-        RenderWarPositionMaker();
+        RenderWarPositionMarker();
 	}
 
     private void InitializeCameraPosition(StoreDatum datum)
@@ -30,7 +30,7 @@ public class Initialization : MonoBehaviour {
         }
     }
 
-    private static void RenderWarPositionMaker()
+    private static void RenderWarPositionMarker()
     {
         WarPositionMarker.LoadPrefabForMark();
         WarPositionMarker.RenderMarks();
@@ -94,8 +94,8 @@ public class Initialization : MonoBehaviour {
     
     private void DestroyNowLoadingGUI()
     {
-        GameObject gameObject = GameObject.Find("NowLoadingGUI");
-        if (gameObject != null) GameObject.Destroy(gameObject);
+        GameObject nowLoadingGUIObject = GameObject.Find("NowLoadingGUI");
+        if (nowLoadingGUIObject != null) GameObject.Destroy(nowLoadingGUIObject);
     }
 
     private void CreateHighway()
@@ -134,7 +134,7 @@ public class Initialization : MonoBehaviour {
         }
     }
 
-    private void hoge(Position start, Position goal)
+    private void TraceShortestRoot(Position start, Position goal)
     {
         List<Position> positions = start.NeighboringPositions().FindAll(position => position.Cost != -1);
         positions.Sort((position1, position2) => (int)(position1.Cost - position2.Cost));
@@ -142,7 +142,7 @@ public class Initialization : MonoBehaviour {
 
         if (nextPosition.Name == goal.Name) return;
 
-        hoge(nextPosition, goal);
+        TraceShortestRoot(nextPosition, goal);
     }
 
 }

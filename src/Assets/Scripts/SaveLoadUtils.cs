@@ -14,7 +14,7 @@ public static class SaveLoadUtils {
     private static StoreDatum loadedDatum;
 
     private static readonly string filenamePrefix = "saveData_";
-    private static readonly string filenameSufix = ".xml";
+    private static readonly string filenameSuffix = ".xml";
     private static readonly string saveDirectory = "save";
     private static readonly int maxSaveCount = 10;
 
@@ -49,7 +49,7 @@ public static class SaveLoadUtils {
     public static StoreDatum[] GetSaveData() {
         var results = new StoreDatum[maxSaveCount];
         for (int i = 0; i < results.Length; i++) {
-            var filename = filenamePrefix + i + filenameSufix;
+            var filename = filenamePrefix + i + filenameSuffix;
             var filepath = saveDirectory + "/" + filename;
             if (File.Exists(filepath)) {
                 results[i] = LoadXMLDatum(i);
@@ -66,7 +66,7 @@ public static class SaveLoadUtils {
     /// <param name="index">セーブ番号</param>
     [Obsolete("再現性の低いバグが出た　そのためXMLにするので非推奨")]
     public static void SaveDatum(int index) {
-        var filename = filenamePrefix + index + filenameSufix;
+        var filename = filenamePrefix + index + filenameSuffix;
 
         if (!Directory.Exists(saveDirectory)) {
             Directory.CreateDirectory(saveDirectory);
@@ -93,7 +93,7 @@ public static class SaveLoadUtils {
     }
 
     public static void SaveXMLDatum(int index) {
-        var filename = filenamePrefix + index + filenameSufix;
+        var filename = filenamePrefix + index + filenameSuffix;
 
         if (!Directory.Exists(saveDirectory)) {
             Directory.CreateDirectory(saveDirectory);
@@ -129,7 +129,7 @@ public static class SaveLoadUtils {
     /// <param name="index">セーブ番号</param>
     [Obsolete("再現性の低いバグが出た　そのためXMLにするので非推奨")]
     public static StoreDatum LoadDatum(int index) {
-        var filename = filenamePrefix + index + filenameSufix;
+        var filename = filenamePrefix + index + filenameSuffix;
 
         if (!Directory.Exists(saveDirectory)) {
             AlertWindow.GetBuilder().SetMessage("セーブフォルダが見つかりません。saveフォルダがあるかどうか確認してください。")
@@ -158,7 +158,7 @@ public static class SaveLoadUtils {
     }
 
     public static StoreDatum LoadXMLDatum(int index) {
-        var filename = filenamePrefix + index + filenameSufix;
+        var filename = filenamePrefix + index + filenameSuffix;
 
         if (!Directory.Exists(saveDirectory)) {
             AlertWindow.GetBuilder().SetMessage("セーブフォルダが見つかりません。saveフォルダがあるかどうか確認してください。")

@@ -64,7 +64,6 @@ public class TitleGUI : ApplicationGUI {
         Army.ClearData();
         Clan.ClearData();
         Highway.ClearData();
-        Position.ClearData();
         History.ClearData();
         Message.ClearData();
         Person.ClearData();
@@ -164,8 +163,8 @@ public class TitleGUI : ApplicationGUI {
             GUI.Label(new Rect(0, 0, label.width, label.height), "シナリオ選択", "TitleLabel");
             GUI.EndGroup();
             var paginator = new Paginator<string>(scenarioDirectoryNames, 5, page);
-            var pagenize = new Rect(label.x, label.y + label.height, windowSize.Width, 160);
-            GUI.BeginGroup(pagenize);
+            var scenarioListRect = new Rect(label.x, label.y + label.height, windowSize.Width, 160);
+            GUI.BeginGroup(scenarioListRect);
             paginator.GetPaginatedData().ForEachWithIndex((name, i) => {
                 var num = name.Split('_')[1];
                 var scenarioInfo = InitializeDataSerializer.DeserializeScenarioInfoXML(num.ToInt());
@@ -179,7 +178,7 @@ public class TitleGUI : ApplicationGUI {
             });
             GUI.EndGroup();
 
-            RenderPager(new Point(pagenize.x + 200, pagenize.y + pagenize.height), paginator, ref page);
+            RenderPager(new Point(scenarioListRect.x + 200, scenarioListRect.y + scenarioListRect.height), paginator, ref page);
         }).BuildAndRender();
     }
 
@@ -211,8 +210,8 @@ public class TitleGUI : ApplicationGUI {
             GUI.Label(new Rect(5 * captionSize.W, 0, captionSize.W, captionSize.H), "内市民兵数", "BoldOutLineText");
             GUI.EndGroup();
 
-            var scenario = new Rect(labelContainer.x, labelContainer.y + 10, windowSize.W, captionSize.H * 6);
-            GUI.BeginGroup(scenario);
+            var clanListRect = new Rect(labelContainer.x, labelContainer.y + 10, windowSize.W, captionSize.H * 6);
+            GUI.BeginGroup(clanListRect);
             Clan.All.ForEachWithIndex((clan, i) => {
                 GUI.Label(new Rect(0, captionSize.H + captionSize.H * i, captionSize.W, captionSize.H), clan.Lord().Name, "PlainText");
                 GUI.Label(new Rect(captionSize.W, captionSize.H + captionSize.H * i, captionSize.W, captionSize.H), clan.Territories().Count.ToString(), "PlainText");

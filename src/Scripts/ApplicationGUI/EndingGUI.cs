@@ -33,8 +33,8 @@ public class EndingGUI : ApplicationGUI {
         var pager = new Paginator<History>(History.All, 15, this.page);
         
         //ページ送り
-        Rect pagenagarGroupRect = new Rect(600, baseGroupRect.y + 20, 200, 30);
-        GUI.BeginGroup(pagenagarGroupRect);
+        Rect pagerGroupRect = new Rect(600, baseGroupRect.y + 20, 200, 30);
+        GUI.BeginGroup(pagerGroupRect);
         GUI.Label(new Rect(0, 0, 40, 30), "page", "PlainText");
         GUI.Label(new Rect(50, 0, 40, 30), pager.Page.ToString(), "PlainText");
         GUI.BeginGroup(new Rect(100, 0, 100, 30));
@@ -52,8 +52,8 @@ public class EndingGUI : ApplicationGUI {
         GUI.EndGroup();
 
         //タイトルに戻る
-        Rect sendTitleButnRect = new Rect(pagenagarGroupRect.x + pagenagarGroupRect.width + 10, pagenagarGroupRect.y, 120, 30);
-        if (GUI.Button(sendTitleButnRect, "タイトルへ")) {
+        Rect toTitleButtonRect = new Rect(pagerGroupRect.x + pagerGroupRect.width + 10, pagerGroupRect.y, 120, 30);
+        if (GUI.Button(toTitleButtonRect, "タイトルへ")) {
             Application.LoadLevel("title");
         }
 

@@ -9,7 +9,7 @@ using Bitverse.Unity.Gui.Builder;
 /// </summary>
 public class MessageGUI : ApplicationGUI
 {
-    private readonly int perPage = 20;
+    private readonly int maxMessages = 20;
 
     protected override void TemplateOnGUI()
     {
@@ -30,8 +30,8 @@ public class MessageGUI : ApplicationGUI
 
     private List<Message> GetMessages()
     {
-        var all = Message.All.Where(message => message.CreateYM >= Global.CurrentYM.AddMonths(-12))
+        var recentMessages = Message.All.Where(message => message.CreateYM >= Global.CurrentYM.AddMonths(-12))
                                .OrderByDescending(message => message.Id);
-        return new List<Message>(all.Take(perPage));
+        return new List<Message>(recentMessages.Take(maxMessages));
     }
 }

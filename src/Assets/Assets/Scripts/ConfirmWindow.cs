@@ -18,7 +18,7 @@ public class ConfirmWindow : MonoBehaviour{
 
         public ConfirmWindow BuildAndRender()
         {
-            var c = Resources.Load("NecromancerGUI") as GUISkin;
+            var skin = Resources.Load("NecromancerGUI") as GUISkin;
 
             var uniqueObj = new GameObject(NextGameObjectName());
             var confirmWindow = uniqueObj.AddComponent<ConfirmWindow>();
@@ -28,7 +28,7 @@ public class ConfirmWindow : MonoBehaviour{
             confirmWindow.OnCancel = OnCancel;
             confirmWindow.Opener = Opener;
             confirmWindow.Depth = Depth ?? 0;
-            confirmWindow.CustomSkin = c;
+            confirmWindow.CustomSkin = skin;
 
             return confirmWindow;
         }
@@ -62,9 +62,9 @@ public class ConfirmWindow : MonoBehaviour{
         }
 
 
-        public ConfirmWindow.Builder SetOpener(MonoBehaviour className)
+        public ConfirmWindow.Builder SetOpener(MonoBehaviour opener)
         {
-            Opener = className;
+            Opener = opener;
             return this;
         }
 

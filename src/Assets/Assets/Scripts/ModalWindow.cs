@@ -107,9 +107,9 @@ public class ModalWindow : MonoBehaviour {
             return this;
         }
 
-        public ModalWindow.Builder SetOnCancel(System.Action onCandel)
+        public ModalWindow.Builder SetOnCancel(System.Action onCancel)
         {
-            OnCancel = onCandel;
+            OnCancel = onCancel;
             return this;
         }
 
@@ -223,7 +223,7 @@ public class ModalWindow : MonoBehaviour {
 
         var guiCloserObject = GameObject.Find("GUICloser");
         if(guiCloserObject!= null){
-            guiCloser = GameObject.Find("GUICloser").GetComponent<GUICloser>();
+            guiCloser = guiCloserObject.GetComponent<GUICloser>();
             if (!IsCloseOnRightMouseDown.Value)
             {
                 guiCloser.IsCloserEnabled = false;

@@ -153,7 +153,7 @@ public class NormalWindow : MonoBehaviour {
         GUI.skin = CustomSkin;
         GUI.depth = Depth.Value;
 
-        WindowRectForMoving = GUI.Window(thisWindowId, WindowRectForMoving, hoge, string.Empty);
+        WindowRectForMoving = GUI.Window(thisWindowId, WindowRectForMoving, WindowFunction, string.Empty);
 
     }
 
@@ -190,7 +190,7 @@ public class NormalWindow : MonoBehaviour {
     }
 
 
-    private void hoge(int windowId)
+    private void WindowFunction(int windowId)
     {
         RenderWindow();
         RenderCloseButton();

@@ -46,8 +46,6 @@ public class VictoryGUI : ApplicationGUI {
     public static VictoryGUI Load()
     {
         var go = new GameObject("VictoryGUI", typeof(VictoryGUI));
-        var vg =  go.GetComponent<VictoryGUI>();
-
-        return vg;
+        return go.GetComponent<VictoryGUI>();
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class AlertWindow : MonoBehaviour {
-  private static int depthForNormalWindow = -500;
+  private static int depthForAlertWindow = -500;
 
   public string      Message                  { get; set; }
   public System.Action OnOk                     { get; set; }
@@ -123,11 +123,11 @@ public class AlertWindow : MonoBehaviour {
 
   private static int NextDepth()
   {
-    depthForNormalWindow -= 1;
-    if (depthForNormalWindow < -700) {
-      depthForNormalWindow = -500;
+    depthForAlertWindow -= 1;
+    if (depthForAlertWindow < -700) {
+      depthForAlertWindow = -500;
     }
 
-    return depthForNormalWindow;
+    return depthForAlertWindow;
   }
 }
