@@ -173,9 +173,9 @@ public class Clan : ActiveRecordBase
     // MARK: - Method
     public Clan() {}
 
-    public Clan(int id, int loadPersonId, int money, int 冶金技術, int 工作技術, string clanColor) {
+    public Clan(int id, int lordPersonId, int money, int 冶金技術, int 工作技術, string clanColor) {
         Id = id;
-        LordPersonId = loadPersonId;
+        LordPersonId = lordPersonId;
         Money = money;
         this.冶金技術 = 冶金技術;
         this.工作技術 = 工作技術;
@@ -187,7 +187,7 @@ public class Clan : ActiveRecordBase
     }
 
     public static void InitializeFromStart(int scenarioNumber) {
-        data = InitializeDataSerializer.DeserializeAllDataToXML<Clan>(scenarioNumber);
+        data = InitializeDataSerializer.DeserializeAllDataFromXML<Clan>(scenarioNumber);
     }
 
     public static void ClearData() {
@@ -242,28 +242,28 @@ public class Clan : ActiveRecordBase
     }
 
     public int 指定拠点出兵維持費(params int[] positionIds) {
-        var territoriesPosiitonIds = Territories().ConvertAll(position => position.Id);
+        var territoryPositionIds = Territories().ConvertAll(position => position.Id);
 
         var positionIdsOfArgs = new List<int>(positionIds);
-        if (!positionIdsOfArgs.TrueForAll(positionId => territoriesPosiitonIds.Contains(positionId))) {
-            throw (new ArgumentException("クランに含まれないposiitonIdがあります。\nterritories : " + territoriesPosiitonIds.Join(",") + "\npositionIds : " + positionIdsOfArgs.Join(",")));
+        if (!positionIdsOfArgs.TrueForAll(positionId => territoryPositionIds.Contains(positionId))) {
+            throw (new ArgumentException("クランに含まれないposiitonIdがあります。\nterritories : " + territoryPositionIds.Join(",") + "\npositionIds : " + positionIdsOfArgs.Join(",")));
         }
 
         return (int)positionIdsOfArgs
-                        .FindAll(positionId => territoriesPosiitonIds.Contains(positionId))
+                        .FindAll(positionId => territoryPositionIds.Contains(positionId))
                         .ConvertAll(positionId => Position.Find<Position>(positionId))
                         .Sum(position => position.GetArm().warCost * position.攻撃用兵士数);
     }
 
     public int 指定拠点非出兵維持費(params int[] positionIds) {
-        var territoriesPosiitonIds = Territories().ConvertAll(position => position.Id);
+        var territoryPositionIds = Territories().ConvertAll(position => position.Id);
 
         var positionIdsOfArgs = new List<int>(positionIds);
-        if (!positionIdsOfArgs.TrueForAll(positionId => territoriesPosiitonIds.Contains(positionId))) {
-            throw (new ArgumentException("クランに含まれないposiitonIdがあります。\nterritories : " + territoriesPosiitonIds.Join(",") + "\npositionIds : " + positionIdsOfArgs.Join(",")));
+        if (!positionIdsOfArgs.TrueForAll(positionId => territoryPositionIds.Contains(positionId))) {
+            throw (new ArgumentException("クランに含まれないposiitonIdがあります。\nterritories : " + territoryPositionIds.Join(",") + "\npositionIds : " + positionIdsOfArgs.Join(",")));
         }
 
-        return (int)positionIdsOfArgs.FindAll(positionId => territoriesPosiitonIds.Contains(positionId))
+        return (int)positionIdsOfArgs.FindAll(positionId => territoryPositionIds.Contains(positionId))
                                      .ConvertAll(positionId => Position.Find<Position>(positionId))
                                      .FindAll(position => position is Castle) // Cityではなくなる
                                      .Sum(position => position.GetArm().ordinaryCost * position.攻撃用兵士数);
@@ -404,8 +404,8 @@ public class Clan : ActiveRecordBase
     }
 
     private List<Technology> Get技術開発レコード(Predicate<TechnologyDevelopment> condition) {
-        var technologies = TechnologyDevelopment.All.FindAll(condition);
-        return technologies.ConvertAll(develop => develop.GetTechnology());
+        var developments = TechnologyDevelopment.All.FindAll(condition);
+        return developments.ConvertAll(develop => develop.GetTechnology());
     }
 
     public bool Is技術未開発(Technology.Kinds kind) {
@@ -518,16 +518,16 @@ public class Clan : ActiveRecordBase
         if (clanPositions.IsEmpty()) return new List<Position>();
         if (necessaryCount > clanPositions.Sum(position => position.攻撃用兵士数)) return new List<Position>();
 
-        var result = -1;
-        var temp = new List<Position>();
+        var soldierCount = -1;
+        var positions = new List<Position>();
         foreach (var position in clanPositions) {
-            if (result >= necessaryCount) break;
+            if (soldierCount >= necessaryCount) break;
 
-            result += position.攻撃用兵士数;
-            temp.Add(position);
+            soldierCount += position.攻撃用兵士数;
+            positions.Add(position);
         }
 
-        return temp;
+        return positions;
     }
 
     public List<Position> 出兵可能拠点(Position destination) {
@@ -537,8 +537,8 @@ public class Clan : ActiveRecordBase
         Position.SearchRootInitialization(destination);
         Position.SearchRootWithDetour(destination, this);
         var unconnectedPositionIds = Territories().FindAll(position => {
-            var answer = Position.CreateShortestRoot(position);
-            var distance = Position.GetDistance(answer);
+            var root = Position.CreateShortestRoot(position);
+            var distance = Position.GetDistance(root);
 
             return (distance <= 0);
         }).ConvertAll(position => position.Id);
@@ -566,15 +566,15 @@ public class Clan : ActiveRecordBase
         return (object1.Id == object2.Id);
     }
 
-    public static bool operator !=(Clan position1, Clan position2) {
-        if (ReferenceEquals(position1, position2)) {
+    public static bool operator !=(Clan object1, Clan object2) {
+        if (ReferenceEquals(object1, object2)) {
             return false;
         }
 
-        if ((object)position1 == null || (object)position2 == null) {
+        if ((object)object1 == null || (object)object2 == null) {
             return true;
         }
 
-        return !(position1.Id == position2.Id);
+        return !(object1.Id == object2.Id);
     }
 }

@@ -65,9 +65,3 @@ public static class ExtensionMethods {
         return string.Join(separator, source);
     }
 }
-
-namespace ExtentionMethods {
-}
-
-namespace ExtensionMethod {
-}

@@ -73,7 +73,7 @@ public class Castle : Position {
                 int 人口,
                 int 兵士数,
                 int dependentClanId,
-                int 城壁強度) {
+                int 城壁規模) {
     Id = id;
     Name = name;
     this.農場の広さ最大値 = 農場の広さ最大値;
@@ -81,7 +81,7 @@ public class Castle : Position {
     this.人口 = 人口;
     this.攻撃用兵士数 = 兵士数;
     this.DependentClanId = dependentClanId;
-    this.城壁規模 = 城壁強度;
+    this.城壁規模 = 城壁規模;
   }
 
   public static List<Castle> Castles {
@@ -141,7 +141,7 @@ public class Castle : Position {
   [XmlIgnore]
   public override int 守備用民兵数 {
     get {
-      int 兵士数 = (int)Math.Ceiling((double)(人口 * 徴兵割合));
+      int 兵士数 = (int)Math.Ceiling(人口 * 徴兵割合);
       if (兵士数 < 100) {
         兵士数 = 100;
       }
@@ -230,8 +230,7 @@ public class Castle : Position {
     if (technologies.IsEmpty()) {
       return null;
     }
-    CastleImportationTechnology cheapTech = technologies.OrderBy(technology => technology.導入費用).First();
-    return cheapTech;
+    return technologies.OrderBy(technology => technology.導入費用).First();
   }
 
   //導入中の技術一覧を返す
@@ -250,19 +249,19 @@ public class Castle : Position {
   // 技術未導入かどうかを返す
   public bool Is技術未導入(Technology.Kinds kind) {
     Technology technology = Technology.FindByName<Technology>(kind.ToString());
-    TechnologyImportation tech = TechnologyImportation.FindByCastleIdAndTechnologyId(Id, technology.Id);
-    return tech == null;
+    TechnologyImportation importation = TechnologyImportation.FindByCastleIdAndTechnologyId(Id, technology.Id);
+    return importation == null;
   }
 
 
   // 技術導入中かどうかを返す
   public bool Is技術導入中(Technology.Kinds kind) {
     Technology technology = Technology.FindByName<Technology>(kind.ToString());
-    TechnologyImportation tech = TechnologyImportation.FindByCastleIdAndTechnologyId(Id, technology.Id);
-    if (tech == null) {
+    TechnologyImportation importation = TechnologyImportation.FindByCastleIdAndTechnologyId(Id, technology.Id);
+    if (importation == null) {
       return false;
     }
-    return tech.Is導入中();
+    return importation.Is導入中();
   }
 
 
@@ -287,16 +286,16 @@ public class Castle : Position {
     if (technology == null) {
       return false;
     }
-    TechnologyImportation tech = TechnologyImportation.FindByCastleIdAndTechnologyId(Id, technology.Id);
-    if (tech == null) {
+    TechnologyImportation importation = TechnologyImportation.FindByCastleIdAndTechnologyId(Id, technology.Id);
+    if (importation == null) {
       return false;
     }
-    return tech.Is導入済();
+    return importation.Is導入済();
   }
 
-  public void 技術導入開始(CastleImportationTechnology tecnology, Clan clan) {
-    clan.Money -= tecnology.導入費用;
-    TechnologyImportation.導入開始(Id, tecnology.Id);
+  public void 技術導入開始(CastleImportationTechnology technology, Clan clan) {
+    clan.Money -= technology.導入費用;
+    TechnologyImportation.導入開始(Id, technology.Id);
   }
 
 
@@ -351,8 +350,7 @@ public class Castle : Position {
   }
 
   public int 騎士育成数算出(int 費用) {
-    int 兵士数 = (int)((人口 / 100f) * ((float)騎士育成数係数 * 費用 / (100f)) * 1.5f);
-    return 兵士数;
+    return (int)((人口 / 100f) * ((float)騎士育成数係数 * 費用 / (100f)) * 1.5f);
   }
 
   public bool Is騎士未育成() {

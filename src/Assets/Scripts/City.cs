@@ -71,8 +71,8 @@ public class City : Position {
               int 人口,
               int 市場の大きさ,
               int dependentClanId,
-              int speciltyId,
-              System.Collections.Generic.List<int> neighboringCityIds,
+              int specialtyId,
+              List<int> neighboringCityIds,
               int 城壁規模) {
     Id = id;
     Name = name;
@@ -80,7 +80,7 @@ public class City : Position {
     市場の大きさ最大値 = 100;
     this.市場の大きさ = 市場の大きさ;
     DependentClanId = dependentClanId;
-    SpecialtyId = speciltyId;
+    SpecialtyId = specialtyId;
     NeighboringCityIds = neighboringCityIds;
     this.城壁規模 = 城壁規模;
     NeighboringCityIds.ForEach(cityId => {
@@ -192,8 +192,8 @@ public class City : Position {
     return monthTax;
   }
 
-  public string GetTooltipString(CityCommand.Commands target) {
-    return Command.Create(target, this).GetTooltipString();
+  public string GetTooltipString(CityCommand.Commands command) {
+    return Command.Create(command, this).GetTooltipString();
   }
 
   public Specialty GetSpecialty() {
@@ -324,8 +324,8 @@ public class City : Position {
     return cities;
   }
 
-  public bool CanUse(CityCommand.Commands target) {
-    return Command.Create(target, this).CanUseButton();
+  public bool CanUse(CityCommand.Commands command) {
+    return Command.Create(command, this).CanUseButton();
   }
 
   public override void ResetOnChangedClan() {

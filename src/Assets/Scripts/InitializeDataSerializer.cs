@@ -25,11 +25,11 @@ public static class InitializeDataSerializer {
         return Deserialize<ScenarioInfo>(scenarioNumber, typeof(ScenarioInfo).Name, new XmlSerializer(typeof(ScenarioInfo)));
     }
 
-    public static List<T> DeserializeAllDataToXML<T>(int scenarioNumber) {
+    public static List<T> DeserializeAllDataFromXML<T>(int scenarioNumber) {
         return Deserialize<List<T>>(scenarioNumber, typeof(T).Name, new XmlSerializer(typeof(List<T>)));
     }
 
-    public static List<T> DeserializeSubtypeAllDataToXML<T>(Type[] types, int scenarioNumber) {
+    public static List<T> DeserializeSubtypeAllDataFromXML<T>(Type[] types, int scenarioNumber) {
         return Deserialize<List<T>>(scenarioNumber, typeof(T).Name, new XmlSerializer(typeof(List<T>), types));
     }
 

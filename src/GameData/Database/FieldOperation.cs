@@ -89,9 +89,9 @@ public class FieldOperation: ActiveRecordBase
     List<int> unitIds1,
     List<int> unitIds2)
   {
-    var o = new FieldOperation(positionId, armyIds1, armyIds2, unitIds1, unitIds2);
-    o.Save();
-    return o;
+    var fieldOperation = new FieldOperation(positionId, armyIds1, armyIds2, unitIds1, unitIds2);
+    fieldOperation.Save();
+    return fieldOperation;
   }
 
   static List<FieldOperation> initializeData = new List<FieldOperation>();
@@ -170,15 +170,15 @@ public class FieldOperation: ActiveRecordBase
 
   public void Attack()
   {
-    float val = 1.05f;
-    int army1兵士数減少 = (int)(UnityEngine.Mathf.Log(BattleArmy2.AttackPower, val) - (UnityEngine.Mathf.Log(BattleArmy1.DeffencePower, val))) * 5;
+    float logBase = 1.05f;
+    int army1兵士数減少 = (int)(UnityEngine.Mathf.Log(BattleArmy2.AttackPower, logBase) - (UnityEngine.Mathf.Log(BattleArmy1.DeffencePower, logBase))) * 5;
     if(army1兵士数減少 < 0)
     {
       army1兵士数減少 = 0;
     }
     army1兵士数減少 += UnityEngine.Random.Range(1, 5);
 
-    int army2兵士数減少 = (int)(UnityEngine.Mathf.Log(BattleArmy1.AttackPower, val) - (UnityEngine.Mathf.Log(BattleArmy2.DeffencePower, val))) * 5;
+    int army2兵士数減少 = (int)(UnityEngine.Mathf.Log(BattleArmy1.AttackPower, logBase) - (UnityEngine.Mathf.Log(BattleArmy2.DeffencePower, logBase))) * 5;
     if(army2兵士数減少 < 0)
     {
       army2兵士数減少 = 0;

@@ -36,7 +36,7 @@ public class Highway
 
   public static void InitializeFromStart(int scenarioNumber)
   {
-    data = InitializeDataSerializer.DeserializeAllDataToXML<Highway>(scenarioNumber);
+    data = InitializeDataSerializer.DeserializeAllDataFromXML<Highway>(scenarioNumber);
   }
 
   public static void ClearData()
@@ -105,17 +105,15 @@ public class Highway
   /// <summary>
   /// 基準座標から角度と距離で移動先の座標を求める
   /// </summary>
-  public static Vector3 GetPosition(Vector3 basic, float distance, float angle)
+  public static Vector3 GetPosition(Vector3 origin, float distance, float angle)
   {
     float x = (float)(distance * Math.Sin(angle * Math.PI / 180));
     float z = (float)(distance * Math.Cos(angle * Math.PI / 180));
 
-    basic.x = basic.x + x;
-    basic.z = basic.z + z;
+    origin.x = origin.x + x;
+    origin.z = origin.z + z;
 
-    Vector3 destination = new Vector3(basic.x, basic.y, basic.z);
-
-    return destination;
+    return new Vector3(origin.x, origin.y, origin.z);
   }
 
   /// <summary>
@@ -131,8 +129,6 @@ public class Highway
     Position position1 = Position.FindByObjectName<Position>(positionName1);
     Position position2 = Position.FindByObjectName<Position>(positionName2);
 
-    var newHighway = new Highway(position1.Id, position2.Id, distance);
-
-    return newHighway;
+    return new Highway(position1.Id, position2.Id, distance);
   }
 }

@@ -32,7 +32,7 @@ public class Person
 
   public static void InitializeFromStart(int scenarioNumber)
   {
-    data = InitializeDataSerializer.DeserializeAllDataToXML<Person>(scenarioNumber);
+    data = InitializeDataSerializer.DeserializeAllDataFromXML<Person>(scenarioNumber);
   }
 
   public static void ClearData()

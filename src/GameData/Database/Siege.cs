@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
-using ExtentionMethods;
 
 [System.Serializable]
 public class Siege : ActiveRecordBase
@@ -14,7 +13,7 @@ public class Siege : ActiveRecordBase
     public SerializableDictionary<string, int> コマンド実行回数;
 
     // 定数
-    private readonly float 強襲成功確増減割合;
+    private readonly float 強襲成功確率増減割合;
 
     // DB parameter
     public int Id { get; set; }
@@ -144,7 +143,7 @@ public class Siege : ActiveRecordBase
         ///-------------
         // 定数
         ///-------------
-        this.強襲成功確増減割合 = 0.5f;
+        this.強襲成功確率増減割合 = 0.5f;
 
         ///-------------
         // 行動記録を保持する連想配列
@@ -158,15 +157,12 @@ public class Siege : ActiveRecordBase
         };
     }
 
-    /// <summary>
-    /// public Siege(int targetPositionId, List<int> armyIds, List<int> unitIds)
-    /// </summary>
     public Siege(int targetPositionId, List<int> armyIds, List<int> unitIds)
     {
         ///-------------
         // 定数
         ///-------------
-        this.強襲成功確増減割合 = 0.5f;
+        this.強襲成功確率増減割合 = 0.5f;
 
         ///-------------
         // 行動記録を保持する連想配列
@@ -242,9 +238,9 @@ public class Siege : ActiveRecordBase
         ArrivedUnitIds.Add(unitId);
     }
 
-    public void AddUnits(List<int> UnitIds)
+    public void AddUnits(List<int> unitIds)
     {
-        UnitIds.ForEach(unitId => AddUnit(unitId));
+        unitIds.ForEach(unitId => AddUnit(unitId));
     }
 
 
@@ -322,7 +318,7 @@ public class Siege : ActiveRecordBase
             戦力差係数 *= 0.8f;
         }
 
-        戦力差係数 *= 強襲成功確増減割合;
+        戦力差係数 *= 強襲成功確率増減割合;
 
         if (戦力差係数 > 1)
         {
@@ -528,7 +524,6 @@ public class Siege : ActiveRecordBase
         return 攻撃側全体の被害;
     }
 
-    #region コードクリーニング済み
     [System.Obsolete("unitがDestroyされた場合を考慮されてないので仕様不可　攻撃側一部隊当たりの被害算出()が全被害を返すようにしたのでそちらを使用してください")]
     private int 攻撃側全被害()
     {
@@ -542,12 +537,12 @@ public class Siege : ActiveRecordBase
         ///----------
         if (守備兵被害 == 0) return 0;
 
-        List<Unit> ArrivedUnits = Unit.FindbyIds(ArrivedUnitIds);
-        int 攻撃側全被害 = (部隊当たり攻撃兵被害 * ArrivedUnits.Count <= 0 ? 1 : 部隊当たり攻撃兵被害 * ArrivedUnits.Count);
+        List<Unit> arrivedUnits = Unit.FindbyIds(ArrivedUnitIds);
+        int 攻撃側全被害 = (部隊当たり攻撃兵被害 * arrivedUnits.Count <= 0 ? 1 : 部隊当たり攻撃兵被害 * arrivedUnits.Count);
 
         /// 守備側の被害が大きく、攻撃側の被害が小さい時ほど抗戦派割合が下がる
-        float 空腹度プラス補正 = Mathf.Log(((float)守備兵被害 / (float)攻撃側全被害), 3.0f);
-        int 抗戦派割合変動値 = (int)(空腹度プラス補正 * 倍率 + Random.Range(1, 3));
+        float 被害比補正 = Mathf.Log(((float)守備兵被害 / (float)攻撃側全被害), 3.0f);
+        int 抗戦派割合変動値 = (int)(被害比補正 * 倍率 + Random.Range(1, 3));
 
         if (抗戦派割合変動値 < 4)
             抗戦派割合変動値 = 4;
@@ -626,14 +621,14 @@ public class Siege : ActiveRecordBase
         return result;
     }
 
-    private bool Is強襲成功(float 効果係数)
+    private bool Is強襲成功(float 成功確率)
     {
-        return (UnityEngine.Random.Range(1, 100) <= 効果係数);
+        return (UnityEngine.Random.Range(1, 100) <= 成功確率);
     }
 
-    private bool Is強襲陥落成功(float 効果係数)
+    private bool Is強襲陥落成功(float 成功確率)
     {
-        return (UnityEngine.Random.Range(1, 100) / 2 <= 効果係数);
+        return (UnityEngine.Random.Range(1, 100) / 2 <= 成功確率);
     }
 
     /// <summary>[調略をしかける場合]</summary>
@@ -723,7 +718,6 @@ public class Siege : ActiveRecordBase
         }
         return UnityEngine.Random.Range(1, 100) <= 降伏派割合 * 0.75f;
     }
-    #endregion
 
     /// <summary> 戦闘を終了し攻撃側の勝利処理を行います。 </summary>
     public void 降伏()
@@ -788,13 +782,9 @@ public class Siege : ActiveRecordBase
         ///-----------
         ///攻囲戦に参加した部隊が存在する場合
         ///-----------
+        //攻囲戦が終わる前にユニットが全滅する可能性があるのでエラーにしないようにします
         ArrivedArmies.Compact()
-            .Tap(o => { if (o == null) { /*攻囲戦が終わる前にユニットが全滅する可能性があるのでエラーにしないようにします*/ } })
-            .ForEach(army =>
-            army.
-                Tap(o => { if (o == null) { } }).
-                Units.Tap(o => { if (o == null) { /*ありえないはず*/}}).
-                ForEach(unit => unit.Tap(o => { if (o == null) {/*ありえないはず */ } }).帰還()));
+            .ForEach(army => army.Units.ForEach(unit => unit.帰還()));
     }
 
     #endregion
@@ -826,7 +816,7 @@ public class Siege : ActiveRecordBase
         }
     }
 
-    #region 重複削除のmerge講座で言われたやつ
+    #region 等価演算子の実装
     public static bool operator ==(Siege object1, Siege object2)
     {
         // 参照比較の場合はこれを使って比較

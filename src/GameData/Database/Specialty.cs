@@ -47,7 +47,7 @@ public class Specialty
 
     public static void InitializeFromStart(int scenarioNumber)
     {
-        data = InitializeDataSerializer.DeserializeAllDataToXML<Specialty>(scenarioNumber);
+        data = InitializeDataSerializer.DeserializeAllDataFromXML<Specialty>(scenarioNumber);
     }
 
     public static void ClearData()
@@ -80,48 +80,48 @@ public class Specialty
         if (maxRank > 10)
             throw new ArgumentException("maxRankが10より大きいのぜ");
 
-        Specialty Main = null;
-        List<Specialty> ShuffledSp = ShuffledAll;
+        Specialty result = null;
+        List<Specialty> shuffled = ShuffledAll;
 
-        while (Main == null)
+        while (result == null)
         {
-            Main = ShuffledSp.Find(specialty => specialty.Rank >= minRank && specialty.Rank <= maxRank);
+            result = shuffled.Find(specialty => specialty.Rank >= minRank && specialty.Rank <= maxRank);
         }
 
-        return Main;
+        return result;
     }
 
-    #region 重複削除のmerge講座で言われたやつ
-    public static bool operator ==(Specialty position1, Specialty position2)
+    #region 等価演算子の実装
+    public static bool operator ==(Specialty object1, Specialty object2)
     {
         // 参照比較の場合はこれを使って比較
         // 参照比較の場合は「==」使ってはいけない。
-        if (object.ReferenceEquals(position1, position2))
+        if (object.ReferenceEquals(object1, object2))
         {
             return true;
         }
-        if ((object)position1 == null || (object)position2 == null)
+        if ((object)object1 == null || (object)object2 == null)
         {
             return false;
         }
 
-        return (position1.Id == position2.Id);
+        return (object1.Id == object2.Id);
     }
 
-    public static bool operator !=(Specialty position1, Specialty position2)
+    public static bool operator !=(Specialty object1, Specialty object2)
     {
         // 参照比較の場合はこれを使って比較
         // 参照比較の場合は「==」使ってはいけない。
-        if (object.ReferenceEquals(position1, position2))
+        if (object.ReferenceEquals(object1, object2))
         {
             return false;
         }
-        if ((object)position1 == null || (object)position2 == null)
+        if ((object)object1 == null || (object)object2 == null)
         {
             return true;
         }
 
-        return !(position1.Id == position2.Id);
+        return !(object1.Id == object2.Id);
     }
     #endregion
 }

@@ -86,10 +86,10 @@ public class FieldOperationGUI : ApplicationGUI {
                 });
                 GUI.EndGroup();
 
-                Rect myMilitialRect = new Rect(myTechnologyRect.x + myTechnologyRect.width, myTechnologyRect.y, 60, 50);
-                GUI.Label(myMilitialRect, fieldOperation.BattleArmy1.Militiaman.Count.ToString(), "PlainTextCenter");
+                Rect myMilitiamanRect = new Rect(myTechnologyRect.x + myTechnologyRect.width, myTechnologyRect.y, 60, 50);
+                GUI.Label(myMilitiamanRect, fieldOperation.BattleArmy1.Militiaman.Count.ToString(), "PlainTextCenter");
 
-                Rect myKnightRect = new Rect(myMilitialRect.x, myMilitialRect.y + myMilitialRect.height, myMilitialRect.width, 50);
+                Rect myKnightRect = new Rect(myMilitiamanRect.x, myMilitiamanRect.y + myMilitiamanRect.height, myMilitiamanRect.width, 50);
                 GUI.Label(myKnightRect, fieldOperation.BattleArmy1.Knight.Count.ToString(), "PlainTextCenter");
 
                 GUI.EndGroup();
@@ -106,13 +106,13 @@ public class FieldOperationGUI : ApplicationGUI {
                 Rect enemyGroupRect = new Rect(enemyBaseRect.x, enemyBaseRect.y + enemyBaseRect.height, enemyBaseRect.width, 150);
                 GUI.BeginGroup(enemyGroupRect);
 
-                Rect enemyMilitialRect = new Rect(0, 5, myMilitialRect.width, 50);
-                GUI.Label(enemyMilitialRect, fieldOperation.BattleArmy2.Militiaman.Count.ToString(), "PlainTextCenter");
+                Rect enemyMilitiamanRect = new Rect(0, 5, myMilitiamanRect.width, 50);
+                GUI.Label(enemyMilitiamanRect, fieldOperation.BattleArmy2.Militiaman.Count.ToString(), "PlainTextCenter");
 
-                Rect enemyKnightRect = new Rect(enemyMilitialRect.x, enemyMilitialRect.y + enemyMilitialRect.height, enemyMilitialRect.width, 50);
+                Rect enemyKnightRect = new Rect(enemyMilitiamanRect.x, enemyMilitiamanRect.y + enemyMilitiamanRect.height, enemyMilitiamanRect.width, 50);
                 GUI.Label(enemyKnightRect, fieldOperation.BattleArmy2.Knight.Count.ToString(), "PlainTextCenter");
 
-                Rect enemyTechnologyRect = new Rect(enemyMilitialRect.width - 30, padding.Y, 140, 120);
+                Rect enemyTechnologyRect = new Rect(enemyMilitiamanRect.width - 30, padding.Y, 140, 120);
                 Rect enemyTechnologyGroupRect = new Rect(enemyTechnologyRect.x, enemyTechnologyRect.y, enemyTechnologyRect.width + 50, enemyTechnologyRect.height + padding.Y);
                 GUI.BeginGroup(enemyTechnologyGroupRect);
 
@@ -126,18 +126,18 @@ public class FieldOperationGUI : ApplicationGUI {
                 GUI.EndGroup();
 
                 if (fieldOperation.Clan1 == Global.Player) {
-                    Size commandeButtonSize = new Size(120, 30);
-                    Rect commandButtonGroupRect = new Rect((windowSize.W - commandeButtonSize.W * 3) / 2, myArmyGroupRect.y + myArmyGroupRect.height, commandeButtonSize.W * 3, commandeButtonSize.H);
+                    Size commandButtonSize = new Size(120, 30);
+                    Rect commandButtonGroupRect = new Rect((windowSize.W - commandButtonSize.W * 3) / 2, myArmyGroupRect.y + myArmyGroupRect.height, commandButtonSize.W * 3, commandButtonSize.H);
                     GUI.BeginGroup(commandButtonGroupRect);
                     GUI.enabled = isCloseButtonEnabled;
-                    if (GUI.Button(new Rect(0, 0, commandeButtonSize.W, commandeButtonSize.H), "戦闘")) {
+                    if (GUI.Button(new Rect(0, 0, commandButtonSize.W, commandButtonSize.H), "戦闘")) {
                         クリックSE.Play();
                         isCloseButtonEnabled = false;
                         guiCloser.IsCloserEnabled = false;
                         StartBattle();
                     }
                     GUI.enabled = true;
-                    if (GUI.Button(new Rect(commandeButtonSize.W, 0, commandeButtonSize.W, commandeButtonSize.H), "撤退")) {
+                    if (GUI.Button(new Rect(commandButtonSize.W, 0, commandButtonSize.W, commandButtonSize.H), "撤退")) {
                         クリックSE.Play();
                         ConfirmWindow.GetBuilder()
                             .SetDepth(-3)
@@ -159,7 +159,7 @@ public class FieldOperationGUI : ApplicationGUI {
                     }
 
                     GUI.enabled = isCloseButtonEnabled;
-                    if (GUI.Button(new Rect(commandeButtonSize.W * 2, 0, commandeButtonSize.W, commandeButtonSize.H), "閉じる")) {
+                    if (GUI.Button(new Rect(commandButtonSize.W * 2, 0, commandButtonSize.W, commandButtonSize.H), "閉じる")) {
                         クリックSE.Play();
                         GUIManager.Destroy();
                     }

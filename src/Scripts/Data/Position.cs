@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using UnityEngine;
 using Bitverse.Unity.Gui;
-using ExtensionMethod;
 
 [Serializable]
 public abstract class Position
@@ -78,7 +77,7 @@ public abstract class Position
 
     public static void InitializeFromStart(int scenarioNumber)
     {
-        data = InitializeDataSerializer.DeserializeSubtypeAllDataToXML<Position>(types, scenarioNumber);
+        data = InitializeDataSerializer.DeserializeSubtypeAllDataFromXML<Position>(types, scenarioNumber);
         var cities = data.FindAll(position => position is City)
             .ConvertAll(position => position as City);
         cities.ForEach(city => {
@@ -114,12 +113,12 @@ public abstract class Position
     public static List<Position> GetWarPositions()
     {
         var warPositions = new List<Position>();
-        var armiesEachAimedPosition = Unit.All.PartitionedDictionary(unit => unit.Army.DestinationPositionId);
+        var unitsEachDestination = Unit.All.PartitionedDictionary(unit => unit.Army.DestinationPositionId);
 
-        foreach(var army in armiesEachAimedPosition)
+        foreach(var destinationUnits in unitsEachDestination)
         {
-            var units = army.Value;
-            var destination = Position.Find<Position>(army.Key);
+            var units = destinationUnits.Value;
+            var destination = Position.Find<Position>(destinationUnits.Key);
 
             var isAlly = units.TrueForAll(unit => unit.Army.Clan == destination.DependentClan());
             if(isAlly) continue;
@@ -226,7 +225,7 @@ public abstract class Position
     }
 
     /// <summary> 侵攻を受けている時にこの国に来ている侵入軍の騎兵兵士数 </summary>
-    public int AimedKnighUnitAttackCount()
+    public int AimedKnightUnitAttackCount()
     {
         // 侵入軍の騎兵兵士が対象
         return AimedAttackUnits().FindAll(unit => unit.Arm is Knight).Sum(unit => unit.兵士数);

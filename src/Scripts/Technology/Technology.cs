@@ -106,7 +106,7 @@ public abstract class Technology {
 
 	public static void InitializeFromStart(int scenarioNumber)
     {
-        data = InitializeDataSerializer.DeserializeSubtypeAllDataToXML<Technology>(types,scenarioNumber);
+        data = InitializeDataSerializer.DeserializeSubtypeAllDataFromXML<Technology>(types,scenarioNumber);
     }
 
     /// <summary>

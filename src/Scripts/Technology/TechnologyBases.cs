@@ -1,5 +1,3 @@
-using ExtentionMethods;
-
 /// <summary>そのClanがCastleを導入できる条件</summary>
 [System.Serializable]
 public abstract class CastleImportationTechnology : Technology

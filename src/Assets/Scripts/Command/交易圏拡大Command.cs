@@ -34,18 +34,18 @@ public class 交易圏拡大Command : CityCommand
 
     protected override void Before費用算出()
     {
-        var sortedCities = investingCandidateCities.Reject((city) => Target.Is今月交易圏拡大コマンド実行後(city));
-        var T投資中 = sortedCities.Find((city) => Target.IsInvesting(city));
-        if (T投資中 != null)
+        var candidateCities = investingCandidateCities.Reject((city) => Target.Is今月交易圏拡大コマンド実行後(city));
+        var 投資中の都市 = candidateCities.Find((city) => Target.IsInvesting(city));
+        if (投資中の都市 != null)
         {
-            拡大対象 = T投資中;
+            拡大対象 = 投資中の都市;
             return;
         }
 
-        var T投資されてない = sortedCities.Find((city) => Target.IsNotInvesting(city));
-        if (T投資されてない != null)
+        var 未投資の都市 = candidateCities.Find((city) => Target.IsNotInvesting(city));
+        if (未投資の都市 != null)
         {
-            拡大対象 = T投資されてない;
+            拡大対象 = 未投資の都市;
             return;
         }
 

@@ -60,7 +60,6 @@ public class 戦争準備Command : ClanCommand
     {
         necessaryCount = attackingTarget.包囲必要人数;
 
-        var 出兵対象拠点 = Target.出兵可能拠点(attackingTarget);
         var 出兵可能人数 = Target.出兵可能拠点(attackingTarget).Sum(position => position.攻撃用兵士数);
 
         if (necessaryCount * 攻撃対象拠点包囲必要人数の係数 > 出兵可能人数)
@@ -93,13 +92,13 @@ public class 戦争準備Command : ClanCommand
 
     bool 迎撃出兵()
     {
-        //単純な自領内もしくは侵攻時の出兵人数は、AimedKnighUnitAttackCount
+        //単純な自領内もしくは侵攻時の出兵人数は、AimedKnightUnitAttackCount
         //で良いが、迎撃時計画では敵勢力が自領内の出兵人数○割りの部隊を編成し攻撃してくる予定という情報を
         //使い、敵勢力が攻撃し終わった後も何らかの守備部隊が自領内に残るようアルゴリズムを変える。
         //つまり、敵勢力の攻撃部隊数/2を足す。それでも危険なら更に+Xする。
 
         //兵数増加戦略
-        List<Func<int>> getAmbushNecessaryCounts = GetGetAmbushNecessaryCounts();
+        List<Func<int>> getAmbushNecessaryCounts = GetAmbushNecessaryCounts();
 
         foreach (var getAmbushNecessaryCount in getAmbushNecessaryCounts)
         {
@@ -127,7 +126,7 @@ public class 戦争準備Command : ClanCommand
         return false;
     }
 
-    List<Func<int>> GetGetAmbushNecessaryCounts()
+    List<Func<int>> GetAmbushNecessaryCounts()
     {
         var recommendNecessaryCounts = new List<Func<int>>()
         {
@@ -135,7 +134,7 @@ public class 戦争準備Command : ClanCommand
             {
                 var 推奨進軍兵数 = 0;
 
-                推奨進軍兵数 = attackingTarget.AimedKnighUnitAttackCount();
+                推奨進軍兵数 = attackingTarget.AimedKnightUnitAttackCount();
                 推奨進軍兵数 += attackingTarget.AimedAttackUnits().FindAll(unit => unit.Arm is Militiaman).Sum(unit => unit.兵士数);
                 return 推奨進軍兵数;
             }
@@ -144,7 +143,7 @@ public class 戦争準備Command : ClanCommand
             {
                 var 推奨進軍兵数 = 0;
 
-                推奨進軍兵数 = attackingTarget.AimedKnighUnitAttackCount();
+                推奨進軍兵数 = attackingTarget.AimedKnightUnitAttackCount();
                 推奨進軍兵数 += attackingTarget.AimedAttackUnits().FindAll(unit => unit.Arm is Militiaman).Sum(unit => unit.兵士数) / 2;
                 return 推奨進軍兵数;
             },
@@ -152,9 +151,9 @@ public class 戦争準備Command : ClanCommand
             {
                 //背水の陣(全兵士数 - 守備用兵士数) 敵が弱い場合に突然出兵するバグがあり以下でパッチ
                 var 総兵士数 = 0;
-                var ねクランゆわね = attackingTarget.DependentClan();
+                var 攻撃対象勢力 = attackingTarget.DependentClan();
 
-                総兵士数 = ねクランゆわね.出兵可能拠点(attackingTarget).Sum(position => position.攻撃用兵士数);
+                総兵士数 = 攻撃対象勢力.出兵可能拠点(attackingTarget).Sum(position => position.攻撃用兵士数);
                 return 総兵士数;
             }
         };

@@ -9,7 +9,6 @@ public class 技術導入AICommand : 技術導入Command
     public CastleImportationTechnology 導入技術 { get; private set; }
     public override bool CanUseButton()
     {
-        var baseResult = base.CanUseButton();
         var technology = 導入技術決定();
         if (technology == null)
         {

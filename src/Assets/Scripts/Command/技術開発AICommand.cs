@@ -18,7 +18,6 @@ public class 技術開発AICommand : 技術開発Command
 
     public override bool CanUseButton()
     {
-        var baseResult = base.CanUseButton();
         var technology = 開発技術決定();
         if (technology == null)
         {

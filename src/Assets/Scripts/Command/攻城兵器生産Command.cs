@@ -21,10 +21,7 @@ public class 攻城兵器生産Command : SiegeCommand
 
     public override string GetTooltipString()
     {
-        string _大きさ = string.Empty;
-        _大きさ = "開発済みの攻城兵器を生産します。毎月の自動攻撃と強襲の効果がUPします。金" + necessaryMoney + "と完成まで1ヶ月必要です。";
-
-        return _大きさ;
+        return "開発済みの攻城兵器を生産します。毎月の自動攻撃と強襲の効果がUPします。金" + necessaryMoney + "と完成まで1ヶ月必要です。";
     }
     protected override int 費用算出()
     {

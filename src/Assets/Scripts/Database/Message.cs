@@ -88,21 +88,21 @@ public class Message
   }
 
   /// <summary>Returns whether two objects are different.</summary>
-  /// <param name="position1"></param>
-  /// <param name="position2"></param>
+  /// <param name="object1"></param>
+  /// <param name="object2"></param>
   /// <returns></returns>
-  public static bool operator !=(Message position1, Message position2)
+  public static bool operator !=(Message object1, Message object2)
   {
-    if (ReferenceEquals(position1, position2))
+    if (ReferenceEquals(object1, object2))
     {
       return false;
     }
 
-    if ((object)position1 == null || (object)position2 == null)
+    if ((object)object1 == null || (object)object2 == null)
     {
       return true;
     }
 
-    return !(position1.Id == position2.Id);
+    return !(object1.Id == object2.Id);
   }
 }

@@ -136,13 +136,12 @@ public class Army
         get
         {
             return Unit.All
-                .Tap((o) => { })
                 .FindAll(unit => unit.ArmyId == this.Id);
         }
     }
 
     [XmlIgnore]
-    public Unit 最長到着Position
+    public Unit 最長到着Unit
     {
         get
         {
@@ -156,7 +155,7 @@ public class Army
     [XmlIgnore]
     public int 最長到着時間
     {
-        get { return (int)Math.Ceiling(this.最長到着Position.PathDistance / this.最長到着Position.Arm.MigrationLength); }
+        get { return (int)Math.Ceiling(this.最長到着Unit.PathDistance / this.最長到着Unit.Arm.MigrationLength); }
     }
 
     public YM CreateYM { get; set; }
@@ -275,14 +274,14 @@ public class Army
             return object1.Id == object2.Id;
     }
 
-    public static bool operator !=(Army position1, Army position2)
+    public static bool operator !=(Army object1, Army object2)
     {
-        if (System.Object.ReferenceEquals(position1, position2))
+        if (System.Object.ReferenceEquals(object1, object2))
             return false;
-        else if ((((object)position1 == null)) || (((object)position2 == null)))
+        else if ((((object)object1 == null)) || (((object)object2 == null)))
             return true;
         else
-            return !(position1.Id == position2.Id);
+            return !(object1.Id == object2.Id);
     }
 
     #endregion

@@ -76,29 +76,29 @@ public class TradeZone
         return Position.Find<City>(ZonedCityId);
     }
 
-    public static bool operator == (TradeZone position1, TradeZone position2)
+    public static bool operator == (TradeZone object1, TradeZone object2)
     {
-        if (ReferenceEquals (position1, position2)) {
+        if (ReferenceEquals (object1, object2)) {
             return true;
         }
 
-        if ((object)position1 == null || (object)position2 == null) {
+        if ((object)object1 == null || (object)object2 == null) {
             return false;
         }
 
-        return position1.Id == position2.Id;
+        return object1.Id == object2.Id;
     }
 
-    public static bool operator != (TradeZone position1, TradeZone position2)
+    public static bool operator != (TradeZone object1, TradeZone object2)
     {
-        if (ReferenceEquals (position1, position2)) {
+        if (ReferenceEquals (object1, object2)) {
             return false;
         }
 
-        if ((object)position1 == null || (object)position2 == null) {
+        if ((object)object1 == null || (object)object2 == null) {
             return true;
         }
 
-        return !(position1.Id == position2.Id);
+        return !(object1.Id == object2.Id);
     }
 }

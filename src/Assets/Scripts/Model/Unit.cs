@@ -149,7 +149,7 @@ public class Unit {
         var result = new List<Transform[]> ();
         var path = new List<Position> (Path);
 
-        float montlyDistance = 0;
+        float monthlyDistance = 0;
         Transform monthlyEndTransform = null;
 
         int limit = 100;
@@ -182,7 +182,7 @@ public class Unit {
             }
 
 
-            float 検討中の飛行距離 = montlyDistance;
+            float 検討中の飛行距離 = monthlyDistance;
             int loopStart = 0;
 
             for(int j = 0; j < path.Count - 1; j++)
@@ -202,7 +202,7 @@ public class Unit {
                 break;
             }
 
-            var 確定飛行距離 = montlyDistance;
+            var 確定飛行距離 = monthlyDistance;
             for (int j = 0; j < loopStart; j++) {
                 Highway highway = Highway.FindByPosition1IdAndPosition2Id (path[j].Id, path[j + 1].Id);
                 確定飛行距離 += highway.Distance;
@@ -215,7 +215,7 @@ public class Unit {
 
                 path.RemoveRange (0, loopStart);
                 monthlyEndTransform = null;
-                montlyDistance = 0;
+                monthlyDistance = 0;
                 continue;
             }
 
@@ -234,7 +234,7 @@ public class Unit {
 
                 path.RemoveRange (0, loopStart+1);
                 monthlyEndTransform = newGameObject.transform;
-                montlyDistance = 検討中の飛行距離 - Arm.MigrationLength;
+                monthlyDistance = 検討中の飛行距離 - Arm.MigrationLength;
                 continue;
             }
         }
@@ -280,29 +280,29 @@ public class Unit {
     }
 
 
-    public static bool operator == (Unit position1, Unit position2)
+    public static bool operator == (Unit object1, Unit object2)
     {
-        if (ReferenceEquals (position1, position2)) {
+        if (ReferenceEquals (object1, object2)) {
             return true;
         }
 
-        if ((object)position1 == null || (object)position2 == null) {
+        if ((object)object1 == null || (object)object2 == null) {
             return false;
         }
 
-        return position1.Id == position2.Id;
+        return object1.Id == object2.Id;
     }
 
-    public static bool operator != (Unit position1, Unit position2)
+    public static bool operator != (Unit object1, Unit object2)
     {
-        if (ReferenceEquals (position1, position2)) {
+        if (ReferenceEquals (object1, object2)) {
             return false;
         }
 
-        if ((object)position1 == null || (object)position2 == null) {
+        if ((object)object1 == null || (object)object2 == null) {
             return true;
         }
 
-        return !(position1.Id == position2.Id);
+        return !(object1.Id == object2.Id);
     }
 }

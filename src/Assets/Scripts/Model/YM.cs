@@ -102,10 +102,10 @@ public class YM
 
         if (ym1m < ym2m) {
             diffMonth = 12 + ym1m - ym2m;
-            diffYear = ym1.Year - 1 - ym2y;
+            diffYear = ym1y - 1 - ym2y;
         } else {
             diffMonth = ym1m - ym2m;
-            diffYear = ym1.Year - ym2y;
+            diffYear = ym1y - ym2y;
         }
 
         return ((diffYear * 12) + diffMonth);

@@ -40,8 +40,8 @@ public class SiegeGUI : ApplicationGUI {
     if (PositionChoiceManager.IsChoiceMode()) return;
     if (this.name == null) return;
     if (siege == null) return;
-    if (isUnderFieldOperation == true) return;
-    if (isGUIRendered == true) return;
+    if (isUnderFieldOperation) return;
+    if (isGUIRendered) return;
     RenderMain();
     isGUIRendered = true;
   }
@@ -75,9 +75,9 @@ public class SiegeGUI : ApplicationGUI {
         GUI.Label(new Rect ((windowRect.width - titleSize.W) / 2, titlePoint.Y, titleSize.W, titleSize.H), 拠点.Name + "攻囲戦", "TitleLabel");
 
 
-        Point   offencePoint    = new Point (titlePoint.X, titlePoint.Y + titleSize.H + 10);
+        Point   defencePoint    = new Point (titlePoint.X, titlePoint.Y + titleSize.H + 10);
 
-        Rect labelRect = new Rect (offencePoint.X, offencePoint.Y, 250, 30);
+        Rect labelRect = new Rect (defencePoint.X, defencePoint.Y, 250, 30);
         GUI.Box(labelRect, "守備側情報(" + siege.DeffenceClan.Lord().Name+"軍)", "PlainText");
 
         Rect titleRect = new Rect (labelRect.x + labelRect.width, labelRect.y, 80, 30);
@@ -88,15 +88,15 @@ public class SiegeGUI : ApplicationGUI {
           GUI.Label(new Rect (titleRect.x + titleRect.width, titleRect.y, 120, 30), "クロスボウ", "PlainText");
         }
 
-        Size    offenceSize     = new Size (600, 100);
-        GUI.Box(new Rect (offencePoint.X, offencePoint.Y + 30, offenceSize.W, offenceSize.H), string.Empty);
+        Size    defenceSize     = new Size (600, 100);
+        GUI.Box(new Rect (defencePoint.X, defencePoint.Y + 30, defenceSize.W, defenceSize.H), string.Empty);
 
 
         Size    labelSizeM     = new Size (120, 30);
         Size    valueSizeM     = new Size (80, 30);
 
 
-        GUI.BeginGroup(new Rect(offencePoint.X, offencePoint.Y + 30 + 10, offenceSize.W, offenceSize.H));
+        GUI.BeginGroup(new Rect(defencePoint.X, defencePoint.Y + 30 + 10, defenceSize.W, defenceSize.H));
           GUI.BeginGroup(new Rect(10, 10, 600, 30));
             GUI.Label(new Rect (0, 0, labelSizeM.W, labelSizeM.H), "包囲必要人数", "BoldOutLineText");
             GUI.Label(new Rect (labelSizeM.W, 0, valueSizeM.W, valueSizeM.H), siege.包囲必要人数 + "人", "PlainText");
@@ -113,22 +113,22 @@ public class SiegeGUI : ApplicationGUI {
         GUI.EndGroup();
 
 
-        Point   defencePoint    = new Point (titlePoint.X, titlePoint.Y + titleSize.H + offenceSize.H + 50);
+        Point   offencePoint    = new Point (titlePoint.X, titlePoint.Y + titleSize.H + defenceSize.H + 50);
 
 
-        Rect defenceLabelRect = new Rect (defencePoint.X, defencePoint.Y, 250, 30);
-        GUI.Box(defenceLabelRect, "攻撃側情報(" + siege.AttackClan.Lord().Name + "軍)", "PlainText");
+        Rect offenceLabelRect = new Rect (offencePoint.X, offencePoint.Y, 250, 30);
+        GUI.Box(offenceLabelRect, "攻撃側情報(" + siege.AttackClan.Lord().Name + "軍)", "PlainText");
 
-        Rect defenceTitleRect = new Rect (defenceLabelRect.x + defenceLabelRect.width, defenceLabelRect.y, 80, 30);
-        GUI.Label(defenceTitleRect, "装備", "PlainText");
-        GUI.Label(new Rect (defenceTitleRect.x + defenceTitleRect.width, defenceTitleRect.y, 120, 30), siege.AttackClan.GetUseThrowStones().Name, "PlainText");
-
-
-        Size    defenseSize     = new Size (600, 60);
-        GUI.Box(new Rect (defencePoint.X, defencePoint.Y + 30, defenseSize.W, defenseSize.H), string.Empty);
+        Rect offenceTitleRect = new Rect (offenceLabelRect.x + offenceLabelRect.width, offenceLabelRect.y, 80, 30);
+        GUI.Label(offenceTitleRect, "装備", "PlainText");
+        GUI.Label(new Rect (offenceTitleRect.x + offenceTitleRect.width, offenceTitleRect.y, 120, 30), siege.AttackClan.GetUseThrowStones().Name, "PlainText");
 
 
-        GUI.BeginGroup(new Rect(defencePoint.X, defencePoint.Y + 30 + 10, defenseSize.W, defenseSize.H));
+        Size    offenceSize     = new Size (600, 60);
+        GUI.Box(new Rect (offencePoint.X, offencePoint.Y + 30, offenceSize.W, offenceSize.H), string.Empty);
+
+
+        GUI.BeginGroup(new Rect(offencePoint.X, offencePoint.Y + 30 + 10, offenceSize.W, offenceSize.H));
           GUI.BeginGroup(new Rect(10, 10, 600, 30));
             GUI.Label(new Rect (0, 0, labelSizeM.W, labelSizeM.H), "市民兵", "BoldOutLineText");
             GUI.Label(new Rect (labelSizeM.W, 0, valueSizeM.W, valueSizeM.H), siege.攻撃側民兵人数 + "人", "PlainText");
@@ -141,15 +141,15 @@ public class SiegeGUI : ApplicationGUI {
 
         if (!siege.IsBesieged()) {
           string text = "現状の兵力ではこの拠点を包囲することができません。";
-          GUI.Label(new Rect (defencePoint.X, defencePoint.Y + 30 + 10 + defenseSize.H, 600, 30), text, "PlainTextRed");
+          GUI.Label(new Rect (offencePoint.X, offencePoint.Y + 30 + 10 + offenceSize.H, 600, 30), text, "PlainTextRed");
         } else {
           string text = "現在拠点は包囲されています。";
-          GUI.Label(new Rect (defencePoint.X, defencePoint.Y + 30 + 10 + defenseSize.H, 600, 30), text, "PlainText");
+          GUI.Label(new Rect (offencePoint.X, offencePoint.Y + 30 + 10 + offenceSize.H, 600, 30), text, "PlainText");
         }
 
         if (siege.AttackClan == Global.Player) {
           // 残りのインターフェースを攻撃側プレイヤー領主専用のものとする
-          GUI.BeginGroup(new Rect(defencePoint.X, defencePoint.Y + 30 + 10 + defenseSize.H + 30, 600, 120));
+          GUI.BeginGroup(new Rect(offencePoint.X, offencePoint.Y + 30 + 10 + offenceSize.H + 30, 600, 120));
             Size buttonSize = new Size (150, 30);
             Command surrenderCommand  = Command.Create<string>("降伏勧告", new object[] { Global.Player, Position.FindByObjectName<Position>(this.gameObject.name), siege});
             Command assaultCommand    = Command.Create<string>("強襲", new object[] { Global.Player, Position.FindByObjectName<Position>(this.gameObject.name), siege});
@@ -297,40 +297,40 @@ public class SiegeGUI : ApplicationGUI {
       .SetIsRenderOkButton(false)
       .SetWindowRect(windowRect)
       .SetRenderWindow(() => {
-        Point   point     = new Point (50, 100);
-        Size    size      = new Size (300, 50);
+        Point   titlePoint     = new Point (50, 100);
+        Size    titleSize      = new Size (300, 50);
 
-        GUI.Label(new Rect ((windowRect.width - size.W) / 2, point.Y, size.W, size.H), "実行結果", "TitleLabel");
+        GUI.Label(new Rect ((windowRect.width - titleSize.W) / 2, titlePoint.Y, titleSize.W, titleSize.H), "実行結果", "TitleLabel");
 
-        Size    size2     = new Size (300, 100);
-        Point   point2    = new Point (point.X, point.Y + size.H + 10);
+        Size    defenceBoxSize     = new Size (300, 100);
+        Point   defencePoint    = new Point (titlePoint.X, titlePoint.Y + titleSize.H + 10);
 
-        GUI.Box(new Rect (point2.X, point2.Y, 120, 30), "守備側被害", "PlainText");
-        GUI.Box(new Rect (point2.X, point2.Y + 30, size2.W, size2.H), string.Empty);
+        GUI.Box(new Rect (defencePoint.X, defencePoint.Y, 120, 30), "守備側被害", "PlainText");
+        GUI.Box(new Rect (defencePoint.X, defencePoint.Y + 30, defenceBoxSize.W, defenceBoxSize.H), string.Empty);
 
-        Size    size3     = new Size (120, 30);
-        Size    size4     = new Size (120, 30);
+        Size    labelSize     = new Size (120, 30);
+        Size    valueSize     = new Size (120, 30);
 
-        GUI.BeginGroup(new Rect(point2.X, point2.Y + 30 + 10, size2.W, size2.H));
+        GUI.BeginGroup(new Rect(defencePoint.X, defencePoint.Y + 30 + 10, defenceBoxSize.W, defenceBoxSize.H));
           GUI.BeginGroup(new Rect(10, 10, 300, 60));
-            GUI.Label(new Rect (0, 0, size3.W, size3.H), "守備側被害", "BoldOutLineText");
-            GUI.Label(new Rect (size3.W, 0, size4.W, size4.H), result.守備兵被害 + "人", "PlainText");
-            GUI.Label(new Rect (0, size3.H, size3.W, size3.H), "世論", "BoldOutLineText");
-            GUI.Label(new Rect (size3.W, size3.H, size4.W, size4.H), "降伏派" + result.抗戦派割合変動値 + "増加", "PlainText");
+            GUI.Label(new Rect (0, 0, labelSize.W, labelSize.H), "守備側被害", "BoldOutLineText");
+            GUI.Label(new Rect (labelSize.W, 0, valueSize.W, valueSize.H), result.守備兵被害 + "人", "PlainText");
+            GUI.Label(new Rect (0, labelSize.H, labelSize.W, labelSize.H), "世論", "BoldOutLineText");
+            GUI.Label(new Rect (labelSize.W, labelSize.H, valueSize.W, valueSize.H), "降伏派" + result.抗戦派割合変動値 + "増加", "PlainText");
           GUI.EndGroup();
         GUI.EndGroup();
 
-        Size    size5     = new Size (300, 100);
-        Point   point3    = new Point (point.X, point.Y + size.H + size2.H +  50);
+        Size    offenceBoxSize     = new Size (300, 100);
+        Point   offencePoint    = new Point (titlePoint.X, titlePoint.Y + titleSize.H + defenceBoxSize.H +  50);
 
-        GUI.Box(new Rect (point3.X, point3.Y, 120, 30), "攻撃側被害", "PlainText");
-        GUI.Box(new Rect (point3.X, point3.Y + 30, size5.W, size5.H), string.Empty);
+        GUI.Box(new Rect (offencePoint.X, offencePoint.Y, 120, 30), "攻撃側被害", "PlainText");
+        GUI.Box(new Rect (offencePoint.X, offencePoint.Y + 30, offenceBoxSize.W, offenceBoxSize.H), string.Empty);
 
 
-        GUI.BeginGroup(new Rect(point3.X, point3.Y + 30 + 10, size5.W, size5.H));
+        GUI.BeginGroup(new Rect(offencePoint.X, offencePoint.Y + 30 + 10, offenceBoxSize.W, offenceBoxSize.H));
           GUI.BeginGroup(new Rect(10, 10, 600, 30));
-            GUI.Label(new Rect (0, 0, size3.W, size3.H), "攻撃側被害", "BoldOutLineText");
-            GUI.Label(new Rect (size3.W, 0, size4.W, size4.H), (result.攻撃兵被害 + "人"), "PlainText");
+            GUI.Label(new Rect (0, 0, labelSize.W, labelSize.H), "攻撃側被害", "BoldOutLineText");
+            GUI.Label(new Rect (labelSize.W, 0, valueSize.W, valueSize.H), (result.攻撃兵被害 + "人"), "PlainText");
           GUI.EndGroup();
 
         GUI.EndGroup();
