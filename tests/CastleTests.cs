@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -19,7 +20,7 @@ public class CastleTests {
     public void 騎士育成TrainsKnightsForSixMonthsAndRefusesWhatCannotBePaid() {
         var play = Play.NewGame().Do("pick Castle_グネッテンバッハ").Press("騎士育成");
         Global.Player.Money = 600;
-        var slider = System.Linq.Enumerable.First(Engine.Screen, control => control.Kind == "Slider").Rect;
+        var slider = Engine.Screen.First(control => control.Kind == "Slider").Rect;
         var at700 = "at " + (int)(slider.x + slider.width * 0.7f) + " " + (int)(slider.y + 15);
         play.Do(at700);
         Assert.Equal("700", play.After("費用"));

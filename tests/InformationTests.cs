@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,7 +23,7 @@ public class InformationTests {
     [Fact]
     public void TheArmiesAndThePositionsInPages() {
         var play = Play.NewGame();
-        Army.CreateArmyAndUnits(Clan.Find(1), Position.FindByName<Position>("アルヘイム"), new System.Collections.Generic.List<Position>() { Position.FindByName<Position>("ドルハ") });
+        Army.CreateArmyAndUnits(Clan.Find(1), Position.FindByName<Position>("アルヘイム"), new List<Position>() { Position.FindByName<Position>("ドルハ") });
         play.Do("click 情報", "click 全部隊一覧");
         Assert.Equal("アルヘイム", play.After("ヴァルデック"));
         Assert.Equal("150", play.After("アルヘイム"));

@@ -63,7 +63,7 @@ public class CityGUI : ApplicationGUI
         if(customSkin != null) GUI.skin = customSkin;
 
         // 都市が選択されていなかったら何も表示しない
-        if(selectedCity == (City)null) return;
+        if(selectedCity == null) return;
 
         // 都市の詳細欄とその中の各情報のコマンドを表示する
         OnDetailAndOnCommands();
@@ -148,14 +148,14 @@ public class CityGUI : ApplicationGUI
     private void 交易圏情報()
     {
         var windowSize = new Size(400, 500);
-        var position = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
+        var windowRect = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
 
         var offset = new Point(40, 100);
         var captionSize = new Size(100, 30);
 
         ModalWindow.GetBuilder()
             .SetDepth(-2)
-            .SetWindowRect(position)
+            .SetWindowRect(windowRect)
             .SetIsRenderOkButton(false)
             .SetRenderWindow(() => {
                 // 交易圏 見出し部分
@@ -190,7 +190,7 @@ public class CityGUI : ApplicationGUI
     }
 
     /// <summary>
-    /// 各COマンド
+    /// 各コマンド
     /// </summary>
     private void OnCommands()
     {
@@ -200,7 +200,7 @@ public class CityGUI : ApplicationGUI
         var buttonSize = new Size(120, 40);
         GUI.BeginGroup(commandsRect);
 
-        // 市場拡大COマンド
+        // 市場拡大コマンド
         GUI.enabled = selectedCity.CanUse(CityCommand.Commands.市場拡大);
         var 市場拡大Content = new GUIContent("市場拡大", selectedCity.GetTooltipString(CityCommand.Commands.市場拡大));
         if(GUI.Button(new Rect(groupOffset.X, 0, buttonSize.W, buttonSize.H), 市場拡大Content)) {
@@ -209,7 +209,7 @@ public class CityGUI : ApplicationGUI
         }
         GUI.enabled = true;
 
-        // 交易圏拡大COマンド
+        // 交易圏拡大コマンド
         GUI.enabled = selectedCity.CanUse(CityCommand.Commands.交易圏拡大);
         var 交易圏拡大Content = new GUIContent("交易圏拡大", selectedCity.GetTooltipString(CityCommand.Commands.交易圏拡大));
         if(GUI.Button(new Rect(groupOffset.X + buttonSize.W + offset, 0, buttonSize.W, buttonSize.H), 交易圏拡大Content)) {
@@ -218,7 +218,7 @@ public class CityGUI : ApplicationGUI
         }
         GUI.enabled = true;
 
-        // 特産品開発COマンド
+        // 特産品開発コマンド
         GUI.enabled = selectedCity.CanUse(CityCommand.Commands.特産品開発);
         var 特産品開発Content = new GUIContent("特産品開発", selectedCity.GetTooltipString(CityCommand.Commands.特産品開発));
         if(GUI.Button(new Rect(groupOffset.X + buttonSize.W * 2 + offset * 2, 0, buttonSize.W, buttonSize.H), 特産品開発Content)) {
@@ -233,7 +233,7 @@ public class CityGUI : ApplicationGUI
     }
 
     /// <summary>
-    /// 市場拡大COマンド
+    /// 市場拡大コマンド
     /// </summary>
     private void On市場拡大()
     {
@@ -243,10 +243,10 @@ public class CityGUI : ApplicationGUI
         var captionSize = new Size(100, 30);
         var contentSize = new Size(60, 30);
 
-        var position = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
+        var windowRect = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
 
         ModalWindow.GetBuilder()
-            .SetWindowRect(position)
+            .SetWindowRect(windowRect)
             .SetDepth(-1)
             .SetRenderWindow(() => {
                 GUI.Label(new Rect(30, offset.Y, titleSize.W, titleSize.H), "市場拡大", "TitleLabel");
@@ -271,12 +271,12 @@ public class CityGUI : ApplicationGUI
     }
 
     /// <summary>
-    /// 交易圏拡大COマンド
+    /// 交易圏拡大コマンド
     /// </summary>
     private void On交易圏拡大()
     {
         var windowSize = new Size(450, 450);
-        var position = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
+        var windowRect = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
 
         var offset = new Point(windowSize.W / 10, windowSize.H / 5);
         var titleSize = new Size(windowSize.W - offset.X * 2, 40);
@@ -287,7 +287,7 @@ public class CityGUI : ApplicationGUI
         var opener = ((GameObject)Instantiate(dummyWindowPrefab)).AddComponent<ModalWindow>();
 
         ModalWindow.GetBuilder(opener)
-            .SetWindowRect(position)
+            .SetWindowRect(windowRect)
             .SetDepth(-1)
             .SetIsRenderOkButton(false)
             .SetRenderWindow(() => {
@@ -356,12 +356,12 @@ public class CityGUI : ApplicationGUI
     }
 
     /// <summary>
-    /// 特産品開発COマンド
+    /// 特産品開発コマンド
     /// </summary>
     private void On特産品開発()
     {
         var windowSize = new Size(400, 300);
-        var position = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
+        var windowRect = new Rect((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
 
         var offset = new Point(windowSize.W / 10, windowSize.H / 5);
         var titleSize = new Size(windowSize.W - offset.X * 2, 40);
@@ -373,13 +373,10 @@ public class CityGUI : ApplicationGUI
         // 行と行の間
         int rowSpace = 10;
 
-        ModalWindow opener = null;
-        if(opener == null) {
-            opener = ((GameObject)Instantiate(dummyWindowPrefab)).AddComponent<ModalWindow>();
-        }
+        ModalWindow opener = ((GameObject)Instantiate(dummyWindowPrefab)).AddComponent<ModalWindow>();
 
         ModalWindow.GetBuilder(opener)
-            .SetWindowRect(position)
+            .SetWindowRect(windowRect)
             .SetDepth(-1)
             .SetIsDestroyMyselfOnOk(false)
             .SetRenderWindow(() => {
@@ -421,7 +418,7 @@ public class CityGUI : ApplicationGUI
                         // お金を減らす
                         selectedCity.DependentClan().Money -= 特産品開発費用_画面用;
 
-                        // 特産品開発COマンド
+                        // 特産品開発コマンド
                         selectedCity.特産品開発(特産品開発費用_画面用);
 
                         AlertWindow.GetBuilder()

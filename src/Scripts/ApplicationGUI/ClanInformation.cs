@@ -16,8 +16,6 @@ public class ClanInformation : ApplicationGUI {
   private bool isRendered全部隊一覧 = false;
   private bool isRendered拠点一覧 = false;
 
-  static Action gd;
-
   protected override void TemplateAwake() {
     if (クリックSE == null) {
       クリックSE = GameObject.Find("クリック").GetComponent<AudioSource>();
@@ -147,27 +145,27 @@ public class ClanInformation : ApplicationGUI {
     GUI.Label(new Rect(caption.W, 0, caption.W, caption.H), string.Format("{0}{1}", Global.Player.人口増加率, "%"), "PlainText");
     GUI.EndGroup();
 
-    var contentRed = new Size(100, 30);
+    var wideContent = new Size(100, 30);
 
     var currentYearContainer = new Rect(ownerContainer.x, ownerContainer.y + ownerContainer.height, 120, 30);
     GUI.Label(currentYearContainer, Global.CurrentYM.ToString("yyyy年M月"), "PlainTextCenter");
 
-    var 総兵士数Container = new Rect(currentYearContainer.x + currentYearContainer.width, currentYearContainer.y, caption.W + contentRed.W, 30);
+    var 総兵士数Container = new Rect(currentYearContainer.x + currentYearContainer.width, currentYearContainer.y, caption.W + wideContent.W, 30);
     GUI.BeginGroup(総兵士数Container);
     GUI.Label(new Rect(0, 0, caption.W, caption.H), "総兵士数", "PlainText");
-    GUI.Label(new Rect(caption.W, 0, contentRed.W, contentRed.H), string.Format("{0}/{1}", Global.Player.Get総非出兵兵士数(), Global.Player.総兵士数), "PlainText");
+    GUI.Label(new Rect(caption.W, 0, wideContent.W, wideContent.H), string.Format("{0}/{1}", Global.Player.Get総非出兵兵士数(), Global.Player.総兵士数), "PlainText");
     GUI.EndGroup();
 
-    var 総騎士数Container = new Rect(総兵士数Container.x + 総兵士数Container.width, 総兵士数Container.y, caption.W + contentRed.W, 30);
+    var 総騎士数Container = new Rect(総兵士数Container.x + 総兵士数Container.width, 総兵士数Container.y, caption.W + wideContent.W, 30);
     GUI.BeginGroup(総騎士数Container);
     GUI.Label(new Rect(0, 0, caption.W, caption.H), "内騎士数", "PlainText");
-    GUI.Label(new Rect(caption.W, 0, contentRed.W, contentRed.H), string.Format("{0}/{1}", Global.Player.Get非出兵騎士数(), Global.Player.総騎士数), "PlainText");
+    GUI.Label(new Rect(caption.W, 0, wideContent.W, wideContent.H), string.Format("{0}/{1}", Global.Player.Get非出兵騎士数(), Global.Player.総騎士数), "PlainText");
     GUI.EndGroup();
 
-    var 総市民兵数Container = new Rect(総騎士数Container.x + 総騎士数Container.width, 総騎士数Container.y, caption.W + contentRed.W, 30);
+    var 総市民兵数Container = new Rect(総騎士数Container.x + 総騎士数Container.width, 総騎士数Container.y, caption.W + wideContent.W, 30);
     GUI.BeginGroup(総市民兵数Container);
     GUI.Label(new Rect(0, 0, caption.W, caption.H), "内市民兵数", "PlainText");
-    GUI.Label(new Rect(caption.W, 0, contentRed.W, contentRed.H), string.Format("{0}/{1}", Global.Player.Get非出兵民兵数(), Global.Player.総市民兵数), "PlainText");
+    GUI.Label(new Rect(caption.W, 0, wideContent.W, wideContent.H), string.Format("{0}/{1}", Global.Player.Get非出兵民兵数(), Global.Player.総市民兵数), "PlainText");
     GUI.EndGroup();
 
     var 冶金技術Container = new Rect(総市民兵数Container.x + 総市民兵数Container.width + 20, 総市民兵数Container.y, caption.W + content.W, 30);

@@ -70,8 +70,8 @@ public class InformationGUI : MonoBehaviour
                                                 windowSize.W,
                                                 captionSize.H * rowCount);
                 GUI.BeginGroup(tableContainerRect);
-                var paginater = new Paginator<Army>(Army.All, rowCount, page);
-                paginater
+                var paginator = new Paginator<Army>(Army.All, rowCount, page);
+                paginator
                     .GetPaginatedData()
                     .ForEachWithIndex((army, i) =>
                 {
@@ -89,14 +89,14 @@ public class InformationGUI : MonoBehaviour
                                                         30);
                 GUI.BeginGroup(currentPageContainerRect);
                 GUI.Label(new Rect(0, 0, 40, 30), "page", "PlainText");
-                GUI.Label(new Rect(50, 0, 40, 30), paginater.Page.ToString(), "PlainText");
-                GUI.enabled = paginater.hasPreviousPage();
+                GUI.Label(new Rect(50, 0, 40, 30), paginator.Page.ToString(), "PlainText");
+                GUI.enabled = paginator.hasPreviousPage();
                 if (GUI.Button(new Rect(100, 0, 50, 30), "<"))
                 {
                     page--;
                 }
                 GUI.enabled = true;
-                GUI.enabled = paginater.hasNextPage();
+                GUI.enabled = paginator.hasNextPage();
                 if (GUI.Button(new Rect(150, 0, 50, 30), ">"))
                 {
                     page++;

@@ -157,7 +157,6 @@ public class CastleGUI : ApplicationGUI {
         Point pos = new Point(40, 0);
         int space = 10;
         Size buttonSize = new Size(120, 40);
-        float commandsRectH = buttonSize.H + 10;
 
         GUI.BeginGroup(commandsRect);
 
@@ -244,11 +243,10 @@ public class CastleGUI : ApplicationGUI {
             Rect contentRect = new Rect(captionRect.x, captionRect.y + captionRect.height, (captionSize.W + colSpace) * 4 + colSpace, captionSize.H * 5);
             GUI.BeginGroup(contentRect);
             paginator.GetPaginatedData().ForEachWithIndex((technology, i) => {
-                var t = technology;
-                GUI.Label(new Rect(0, captionSize.H * i, captionSize.W, captionSize.H), new GUIContent(t.Name, t.Effect + "\n導入追加条件：" + t.ImportationConditionDescription()), "PlainTextCenter");
-                GUI.Label(new Rect(captionSize.W + colSpace, captionSize.H * i, captionSize.W, captionSize.H), new GUIContent(t.導入費用.ToString(), t.Effect + "\n導入追加条件：" + t.ImportationConditionDescription()), "PlainTextCenter");
-                GUI.Label(new Rect((captionSize.W + colSpace) * 2, captionSize.H * i, captionSize.W, captionSize.H), new GUIContent(t.導入期間 + "ヶ月", t.Effect + "\n導入追加条件：" + t.ImportationConditionDescription()), "PlainTextCenter");
-                TechnologyImportationView.Create(new Rect((contentSize.W + colSpace) * 3 , captionSize.H * i, contentSize.W, contentSize.H), t, selectedCastle).RenderImportationState(技術開発導入SE, クリックSE);
+                GUI.Label(new Rect(0, captionSize.H * i, captionSize.W, captionSize.H), new GUIContent(technology.Name, technology.Effect + "\n導入追加条件：" + technology.ImportationConditionDescription()), "PlainTextCenter");
+                GUI.Label(new Rect(captionSize.W + colSpace, captionSize.H * i, captionSize.W, captionSize.H), new GUIContent(technology.導入費用.ToString(), technology.Effect + "\n導入追加条件：" + technology.ImportationConditionDescription()), "PlainTextCenter");
+                GUI.Label(new Rect((captionSize.W + colSpace) * 2, captionSize.H * i, captionSize.W, captionSize.H), new GUIContent(technology.導入期間 + "ヶ月", technology.Effect + "\n導入追加条件：" + technology.ImportationConditionDescription()), "PlainTextCenter");
+                TechnologyImportationView.Create(new Rect((contentSize.W + colSpace) * 3 , captionSize.H * i, contentSize.W, contentSize.H), technology, selectedCastle).RenderImportationState(技術開発導入SE, クリックSE);
             });
             GUI.EndGroup();
             Rect paginatorRect = new Rect(windowSize.W - 180 - offset.X, contentRect.y + contentRect.height, 180, captionSize.H);

@@ -66,33 +66,33 @@ public class ClanGUI : ApplicationGUI
 			return;
 		}
 
-		Size 勢力No1Size = new Size (120,30);
-		Rect 勢力Rect = new Rect(50 + 勢力No1Size.W * 2, 60, 勢力No1Size.W, 勢力No1Size.H);
-		if (GUI.Button(new Rect(50 + 勢力No1Size.W * 2, 60, 勢力No1Size.W, 勢力No1Size.H), "勢力命令")) {
+		Size buttonSize = new Size (120,30);
+		Rect 勢力Rect = new Rect(50 + buttonSize.W * 2, 60, buttonSize.W, buttonSize.H);
+		if (GUI.Button(new Rect(50 + buttonSize.W * 2, 60, buttonSize.W, buttonSize.H), "勢力命令")) {
 			this.クリックSE.Play ();
 			this.isClickedClanGUI = !this.isClickedClanGUI;
 		}
 		if (this.isClickedClanGUI) {
 			GUI.enabled = new 冶金技術向上Command(Global.Player).CanUseButton();
-			if (GUI.Button(new Rect(勢力Rect.x-10, 勢力Rect.y + 40, 勢力No1Size.W + 20, 勢力No1Size.H), "冶金技術向上")){
+			if (GUI.Button(new Rect(勢力Rect.x-10, 勢力Rect.y + 40, buttonSize.W + 20, buttonSize.H), "冶金技術向上")){
 				this.クリックSE.Play ();
 				this.On冶金技術向上();
 			}
 			GUI.enabled = true;
 
 			GUI.enabled = new 工作技術向上Command(Global.Player).CanUseButton();
-			if (GUI.Button(new Rect(勢力Rect.x-10, 勢力Rect.y + 80, 勢力No1Size.W + 20, 勢力No1Size.H), "工作技術向上")){
+			if (GUI.Button(new Rect(勢力Rect.x-10, 勢力Rect.y + 80, buttonSize.W + 20, buttonSize.H), "工作技術向上")){
 				this.クリックSE.Play ();
 				this.On工作技術向上();
 			}
 			GUI.enabled = true;
 
-			if (GUI.Button(new Rect(勢力Rect.x - 10, 勢力Rect.y + 120, 勢力No1Size.W + 20, 勢力No1Size.H), "技術開発")){
+			if (GUI.Button(new Rect(勢力Rect.x - 10, 勢力Rect.y + 120, buttonSize.W + 20, buttonSize.H), "技術開発")){
 				this.クリックSE.Play ();
 				this.On技術開発();
 			}
 
-			if (GUI.Button(new Rect(勢力Rect.x-10, 勢力Rect.y + 160, 勢力No1Size.W + 20, 勢力No1Size.H), "出兵")){
+			if (GUI.Button(new Rect(勢力Rect.x-10, 勢力Rect.y + 160, buttonSize.W + 20, buttonSize.H), "出兵")){
 				this.クリックSE.Play ();
 				this.On戦争準備();
 			}
@@ -162,7 +162,7 @@ public class ClanGUI : ApplicationGUI
 		Size contentSize = new Size (100, 30);
 		int rowSizeH = 40;
 		int colSpace = 10;
-		string[] selecttions = new string[]{"すべての技術", "要導入技術", "非導入技術"};
+		string[] selections = new string[]{"すべての技術", "要導入技術", "非導入技術"};
 		int page = 1;
 		Rect rect = new Rect ((Screen.width - windowSize.W) / 2, (Screen.height - windowSize.H) / 2, windowSize.W, windowSize.H);
 
@@ -173,7 +173,7 @@ public class ClanGUI : ApplicationGUI
 		.SetRenderWindow(() => {
 			GUI.Label (new Rect ((windowSize.W - titleSize.W) / 2, offset.Y, titleSize.W, titleSize.H), "技術開発", "TitleLabel");
 			GUI.BeginGroup (new Rect (offset.X, offset.Y + rowSizeH, 500, captionSize.H));
-			technologyTypeSelected = GUI.SelectionGrid (new Rect (0, 0, 400, 30), technologyTypeSelected, selecttions, 3, "Toggle");
+			technologyTypeSelected = GUI.SelectionGrid (new Rect (0, 0, 400, 30), technologyTypeSelected, selections, 3, "Toggle");
 			if (GUI.changed) {
 				page = 1;
 			}
@@ -424,17 +424,17 @@ public class ClanGUI : ApplicationGUI
 	}
 
 	List<TSource> SortByColumn<TSource, TKey>(List<TSource> source, Dictionary<string, int> clickCounts, string clickedColumnName, System.Func<TSource, TKey> orderby) {
-		List<TSource> rtnUnitRows;
+		List<TSource> sortedRows;
 		if (this.技術開発ColumnClickCounts [clickedColumnName] % 2 == 1) {
-			rtnUnitRows = new List<TSource>(source.OrderBy (orderby));
+			sortedRows = new List<TSource>(source.OrderBy (orderby));
 		} else {
-			rtnUnitRows = new List<TSource>(source.OrderByDescending (orderby));
+			sortedRows = new List<TSource>(source.OrderByDescending (orderby));
 		}
 		this.技術開発ColumnClickCounts [clickedColumnName]++;
 		if (this.技術開発ColumnClickCounts [clickedColumnName] >= 2) {
 			this.技術開発ColumnClickCounts [clickedColumnName] = 0;
 		}
-		return rtnUnitRows;
+		return sortedRows;
 	}
 
 	void SetMark() {
@@ -480,7 +480,7 @@ public class ClanGUI : ApplicationGUI
 				city.出兵時人口減少();
 			} else if (unit.Position is Castle) {
 				var castle = Position.Find<Castle>(unit.PositionId);
-				castle.攻撃用兵士数 = castle.攻撃用兵士数 - castle.攻撃用兵士数;
+				castle.攻撃用兵士数 = 0;
 			}
 		});
 		army.Save();

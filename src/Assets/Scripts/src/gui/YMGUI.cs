@@ -213,25 +213,24 @@ public class YMGUI : ApplicationGUI {
 		}
 		
 		// 足りない分を、兵士がいる拠点から足していく
-		int 足りない維持費 = (int)((非出兵維持費 - clan.Money) / Knight.平時コスト);
+		int 削減兵士数 = (int)((非出兵維持費 - clan.Money) / Knight.平時コスト);
 		IEnumerable<Castle> 支払い用拠点 = clan.TerritoryCastles()
-			.FindAll(position => position is Castle && position.攻撃用兵士数 > 0)
-			.Cast<Castle>()
+			.FindAll(castle => castle.攻撃用兵士数 > 0)
 			.OrderByDescending(castle => castle.攻撃用兵士数);
 		foreach (Castle castle in 支払い用拠点) {
 			if (castle == null) {
 				break;
 			}
 			
-			if (足りない維持費 <= 0) {
+			if (削減兵士数 <= 0) {
 				break;
 			}
 			
-			if (castle.攻撃用兵士数 >= 足りない維持費) {
-				castle.攻撃用兵士数 -= 足りない維持費;
+			if (castle.攻撃用兵士数 >= 削減兵士数) {
+				castle.攻撃用兵士数 -= 削減兵士数;
 				break;
 			} else {
-				足りない維持費 -= castle.攻撃用兵士数;
+				削減兵士数 -= castle.攻撃用兵士数;
 				castle.攻撃用兵士数 = 0;
 			}
 		}
@@ -274,9 +273,9 @@ public class YMGUI : ApplicationGUI {
 	}
 	
 	private void 攻囲戦() {
-		IEnumerable<Siege> 攻囲戦 = Siege.All.Reject(siege => siege.IsEnded());
+		IEnumerable<Siege> 進行中の攻囲戦 = Siege.All.Reject(siege => siege.IsEnded());
 		
-		foreach (Siege siege in 攻囲戦) {
+		foreach (Siege siege in 進行中の攻囲戦) {
 			if (siege.AttackClan.IsDeleted() || siege.DeffenceClan.IsDeleted()) {
 				// どちらかが滅んたので、攻囲戦終了
 				List<Army> arrivedArmies = siege.ArrivedArmies;
@@ -348,7 +347,7 @@ public class YMGUI : ApplicationGUI {
 		
 		if (siege.降伏派割合 >= 60) {
 			// 降伏勧告
-			Siege.CommandResult result = siege.降伏勧告();
+			siege.降伏勧告();
 			if (siege.IsEnded() && siege.Result.IsAttackVictory) {
 				if (siege.Result.DeffenceClan == Global.Player) {
 					string message = "無念です！我が領土の" + siege.TargetPosition.Name + "が" + siege.Result.AttackClan.Lord().Name + "に降伏しました！";
@@ -582,7 +581,7 @@ public class YMGUI : ApplicationGUI {
 					}
 				} else {
 					// 自動野戦の場合
-					FieldOperation fieldOperation = FieldOperation.Create(position.Id, armies1.ConvertAll(army => army.Id), armies2.ConvertAll(army => army.Id), units1.ConvertAll(unit => unit.Id), units2.ConvertAll(unit => unit.Id));
+					FieldOperation.Create(position.Id, armies1.ConvertAll(army => army.Id), armies2.ConvertAll(army => army.Id), units1.ConvertAll(unit => unit.Id), units2.ConvertAll(unit => unit.Id));
 					
 					Message.Create(clan1.Lord().Name + "の軍と" + clan2.Lord().Name + "の軍が" + position.Name + "にて遭遇しました！");
 				}
@@ -613,9 +612,7 @@ public class YMGUI : ApplicationGUI {
 	}
 	
 	private void 収入ゲット(Clan clan) {
-		double 収入 = 0;
-		
-		収入 = clan.MonthTax();
+		double 収入 = clan.MonthTax();
 		
 		if (Global.CurrentYM.Month == 単年度収入ゲットの月) {
 			収入 = 収入 + clan.YearTax();
