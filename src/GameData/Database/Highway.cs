@@ -113,7 +113,7 @@ public class Highway
     origin.x = origin.x + x;
     origin.z = origin.z + z;
 
-    return new Vector3(origin.x, origin.y, origin.z);
+    return origin;
   }
 
   /// <summary>
