@@ -518,7 +518,7 @@ public class Clan : ActiveRecordBase
         if (clanPositions.IsEmpty()) return new List<Position>();
         if (necessaryCount > clanPositions.Sum(position => position.攻撃用兵士数)) return new List<Position>();
 
-        var soldierCount = -1;
+        var soldierCount = 0;
         var positions = new List<Position>();
         foreach (var position in clanPositions) {
             if (soldierCount >= necessaryCount) break;

@@ -38,13 +38,13 @@ public class GameLog : MonoBehaviour
     private void OpenInfoLogFile()
     {
         if(!Directory.Exists("log")) Directory.CreateDirectory("log");
-        infoFile = new StreamWriter("log/info.log");
+        infoFile = new StreamWriter("log/info.log") { AutoFlush = true };
     }
 
     private void OpenErrorLogFile()
     {
         if(!Directory.Exists("log")) Directory.CreateDirectory("log");
-        errorFile = new StreamWriter("log/error.log");
+        errorFile = new StreamWriter("log/error.log") { AutoFlush = true };
     }
 
     internal static void ErrorException(Exception e)

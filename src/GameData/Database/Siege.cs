@@ -385,7 +385,7 @@ public class Siege : ActiveRecordBase
         //攻撃側一部隊毎の被害算出
         int 部隊当たり民兵被害 = 攻撃側一部隊当たりの被害算出(攻撃戦力, 0.05f);
 
-        int 抗戦派割合変動値 = 抗戦派割合変動値算出(守備兵被害, 0, 0.5f);
+        int 抗戦派割合変動値 = 抗戦派割合変動値算出(守備兵被害, 部隊当たり民兵被害, 0.5f);
 
         ///----------------
         ///コマンドによる結果にて勝敗確認
@@ -537,8 +537,7 @@ public class Siege : ActiveRecordBase
         ///----------
         if (守備兵被害 == 0) return 0;
 
-        List<Unit> arrivedUnits = Unit.FindbyIds(ArrivedUnitIds);
-        int 攻撃側全被害 = (部隊当たり攻撃兵被害 * arrivedUnits.Count <= 0 ? 1 : 部隊当たり攻撃兵被害 * arrivedUnits.Count);
+        int 攻撃側全被害 = (部隊当たり攻撃兵被害 <= 0 ? 1 : 部隊当たり攻撃兵被害);
 
         /// 守備側の被害が大きく、攻撃側の被害が小さい時ほど抗戦派割合が下がる
         float 被害比補正 = Mathf.Log(((float)守備兵被害 / (float)攻撃側全被害), 3.0f);
@@ -862,6 +861,7 @@ public class Siege : ActiveRecordBase
             AttackClanId = attackClanId;
             DeffenceClanId = deffenceClanId;
             IsAttackVictory = isAttackVictory;
+            IsDeffenceClanFalled = isDeffenceClanFalled;
         }
 
         public bool IsAttackVictory { get; set; }

@@ -48,6 +48,10 @@ public class 騎士育成Command : CastleCommand
         {
             投資費用 = 最高費用;
         }
+        if (投資費用 < 最低費用)
+        {
+            投資費用 = 最低費用;
+        }
         return 投資費用;
     }
     protected override void ExecuteCommand(int 費用)

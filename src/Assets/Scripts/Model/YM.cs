@@ -12,9 +12,7 @@ public class YM
 
     public YM (string ym)
     {
-        DateTime dateTime;
-        DateTime.TryParse(ym, out dateTime);
-        CurrentTime = dateTime;
+        CurrentTime = DateTime.Parse(ym);
     }
 
     public YM (DateTime datetime)
