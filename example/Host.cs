@@ -42,7 +42,12 @@ public class Host {
                 break;
             case "at":
                 var point = argument.Split(' ');
-                Engine.Click(float.Parse(point[0], CultureInfo.InvariantCulture), float.Parse(point[1], CultureInfo.InvariantCulture));
+                float x, y;
+                if (point.Length != 2 || !float.TryParse(point[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                    || !float.TryParse(point[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
+                    return new List<string>() { "unknown line: " + line };
+                }
+                Engine.Click(x, y);
                 break;
             case "right":
                 Engine.Click(Event.current.mousePosition.x, Event.current.mousePosition.y, 1);
@@ -51,7 +56,9 @@ public class Host {
                 Engine.Pick(argument);
                 break;
             case "wait":
-                seconds = float.Parse(argument, CultureInfo.InvariantCulture);
+                if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) {
+                    return new List<string>() { "unknown line: " + line };
+                }
                 break;
             default:
                 return new List<string>() { "unknown line: " + line };

@@ -38,6 +38,7 @@ public class FieldOperationGUI : ApplicationGUI {
         isGUIRendered = false;
         isCloseButtonEnabled = true;
         is勝利BGMPlayed = false;
+        isRenderedVictory = false;
     }
 
     protected override void TemplateOnGUI() {

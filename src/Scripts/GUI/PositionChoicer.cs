@@ -33,6 +33,11 @@ public class PositionChoicer : MonoBehaviour
         choicers.Add(this);
     }
 
+    void OnDestroy()
+    {
+        choicers.Remove(this);
+    }
+
     void Update()
     {
         if (PositionChoiceManager.IsNotChoiceMode())

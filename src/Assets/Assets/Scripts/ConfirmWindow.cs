@@ -28,7 +28,7 @@ public class ConfirmWindow : MonoBehaviour{
             confirmWindow.OnCancel = OnCancel;
             confirmWindow.Opener = Opener;
             confirmWindow.Depth = Depth ?? 0;
-            confirmWindow.CustomSkin = skin;
+            confirmWindow.CustomSkin = CustomSkin ?? skin;
 
             return confirmWindow;
         }

@@ -36,7 +36,7 @@ public class ModalWindow : MonoBehaviour {
         {
             CheckArguments();
 
-            var uniqueObj = new GameObject(NextGameObjectName());
+            var uniqueObj = myself != null ? myself.gameObject : new GameObject(NextGameObjectName());
             var modalWindow = myself ?? uniqueObj.AddComponent<ModalWindow>();
 
             modalWindow.WindowRect = WindowRect;
@@ -51,7 +51,7 @@ public class ModalWindow : MonoBehaviour {
             modalWindow.IsCloseOnRightMouseDown = IsCloseOnRightMouseDown ?? modalWindow.IsCloseOnRightMouseDown;
             modalWindow.IsDestroyMyself = IsDestroyMyself ?? modalWindow.IsDestroyMyself;
             modalWindow.GUIManagerIndex = GUIManagerIndex;
-            modalWindow.CustomSkin = (Resources.Load("NecromancerGUI") as GUISkin);
+            modalWindow.CustomSkin = CustomSkin ?? (Resources.Load("NecromancerGUI") as GUISkin);
 
             return modalWindow;
         }

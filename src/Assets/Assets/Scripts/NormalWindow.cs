@@ -32,7 +32,7 @@ public class NormalWindow : MonoBehaviour {
 
             normalWindow.Depth = Depth ?? NextDepth();
             normalWindow.GUIManagerIndex = GUIManagerIndex;
-            normalWindow.CustomSkin = skin;
+            normalWindow.CustomSkin = CustomSkin ?? skin;
             normalWindow.OnClose = OnClose ?? (() => { });
 
             return normalWindow;

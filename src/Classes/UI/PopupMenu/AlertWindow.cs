@@ -83,7 +83,7 @@ public class AlertWindow : MonoBehaviour {
       script.Message              = this.Message;
       script.OnOk                 = this.OnOk;
       script.Depth                = this.Depth != null ? this.Depth.Value : NextDepth();
-      script.CustomSkin           = customSkin;
+      script.CustomSkin           = this.CustomSkin ?? customSkin;
 
       return script;
     }

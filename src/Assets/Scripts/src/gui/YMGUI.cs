@@ -364,7 +364,7 @@ public class YMGUI : ApplicationGUI {
 		
 		if (siege.強襲成功確率 >= 80) {
 			// 必ず強襲
-			string message = "我らが領土の" + siege.TargetPosition.Name + "を包囲していた" + siege.AttackClan.Lord().Name + "軍が強襲！";
+			string message = (siege.DeffenceClan == Global.Player ? "我らが領土の" : siege.DeffenceClan.Lord().Name + "領の") + siege.TargetPosition.Name + "を包囲していた" + siege.AttackClan.Lord().Name + "軍が強襲！";
 			Siege.CommandResult result = siege.強襲();
 			if (result.IsSuccess) {
 				message += "強襲は成功し、";
@@ -571,12 +571,12 @@ public class YMGUI : ApplicationGUI {
 					if (clan1 == Global.Player) {
 						FieldOperation.Create(position.Id, armies1.ConvertAll(army => army.Id), armies2.ConvertAll(army => army.Id), units1.ConvertAll(unit => unit.Id), units2.ConvertAll(unit => unit.Id));
 						string message = "我が軍と" + clan2.Lord().Name + "の軍が" + position.Name + "にて遭遇しました！";
-						AlertWindow.GetBuilder().SetMessage(message);
+						AlertWindow.GetBuilder().SetMessage(message).BuildAndRender();
 						Message.Create(message);
 					} else {
 						FieldOperation.Create(position.Id, armies2.ConvertAll(army => army.Id), armies1.ConvertAll(army => army.Id), units2.ConvertAll(unit => unit.Id), units1.ConvertAll(unit => unit.Id));
 						string message = "我が軍と" + clan1.Lord().Name + "の軍が" + position.Name + "にて遭遇しました！";
-						AlertWindow.GetBuilder().SetMessage(message);
+						AlertWindow.GetBuilder().SetMessage(message).BuildAndRender();
 						Message.Create(message);
 					}
 				} else {
