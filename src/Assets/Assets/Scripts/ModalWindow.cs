@@ -36,8 +36,7 @@ public class ModalWindow : MonoBehaviour {
         {
             CheckArguments();
 
-            var uniqueObj = myself != null ? myself.gameObject : new GameObject(NextGameObjectName());
-            var modalWindow = myself ?? uniqueObj.AddComponent<ModalWindow>();
+            var modalWindow = myself ?? new GameObject(NextGameObjectName()).AddComponent<ModalWindow>();
 
             modalWindow.WindowRect = WindowRect;
             modalWindow.RenderWindow = RenderWindow;
